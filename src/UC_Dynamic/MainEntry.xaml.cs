@@ -7,20 +7,15 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Media;
 using System.Windows.Threading;
-using JR.Utils.GUI.Forms;
 using System.ComponentModel;
-using System.Management.Automation;
 using System.Xml.XPath;
 using System.Drawing;
-using CMDHelper;
 using Microsoft.Win32;
 using MonitorControlLibrary;
-using MonitorControlLibrary.DataCenter;
 using CS_CommonAPI;
-using CS_CommonAPI.Interface;
 using GamingMonitor;
 
-namespace UC_Dynamic
+namespace UC_True_Color
 {
     /// <summary>
     /// UC_MainEntry.xaml 的互動邏輯
@@ -287,7 +282,7 @@ namespace UC_Dynamic
             {
                 if (i < this.UC_DetectedMonitorList.Count)
                 {
-                    StackButtonArray[i] = new UC_Dynamic.UserControl_SyncBTN(i, this.UC_DetectedMonitorList[i]);
+                    StackButtonArray[i] = new UserControl_SyncBTN(this.UC_DetectedMonitorList[i], i + "|" + this.UC_DetectedMonitorList[i], bShowSync);
                     StackButtonArray[i].Width = 115;
 
                     // Each call makes new button objects, so the handler is attached once per

@@ -6,7 +6,7 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using CS_CommonAPI;
 
-namespace UC_Dynamic
+namespace UC_True_Color
 {
     public partial class UC_MainEntry : UserControl
     {
@@ -107,9 +107,7 @@ namespace UC_Dynamic
                         string strtmp2 = bSupportStyle[(CurrentMonitorIndex)][CurrentMode - 1];
                         DataCenter.CurEyeRestMode_GamingOSD = (Enum_EyeRestMode_MNT)System.Convert.ToUInt16((Enum_EyeRestMode_MNT)Enum.Parse(typeof(Enum_EyeRestMode_MNT), strtmp2));
                         bool bFindStyle = false;
-                        // The loop is bounded by the count of ListRadioButton_Sync, not
-                        // ListRadioButton_MNT, so the two lists must be the same length.
-                        for (int i = 0; i < ListRadioButton_Sync.Count; i++)
+                        for (int i = 0; i < ListRadioButton_MNT.Count; i++)
                         {
                             if (System.Convert.ToInt16(ListRadioButton_MNT[i].Tag) == (int)DataCenter.CurEyeRestMode_GamingOSD)
                             {
@@ -137,9 +135,7 @@ namespace UC_Dynamic
                         string strtmp2 = bSupportStyle[(CurrentMonitorIndex)][CurrentMode - 1];
                         DataCenter.CurEyeRestMode_NB = (Enum_EyeRestMode_NB)System.Convert.ToUInt16((Enum_EyeRestMode_NB)Enum.Parse(typeof(Enum_EyeRestMode_NB), strtmp2));
                         bool bFindStyle = false;
-                        // This loop is also bounded by ListRadioButton_Sync while it indexes
-                        // ListRadioButton_NB.
-                        for (int i = 0; i < ListRadioButton_Sync.Count; i++)
+                        for (int i = 0; i < ListRadioButton_NB.Count; i++)
                         {
                             if (System.Convert.ToInt16(ListRadioButton_NB[i].Tag) == (int)DataCenter.CurEyeRestMode_NB)
                             {

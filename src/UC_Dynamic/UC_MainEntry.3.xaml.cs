@@ -11,15 +11,12 @@ using System.Management;
 using System.Runtime.ExceptionServices;
 using System.Security;
 using CS_CommonAPI;
-using CS_CommonAPI.PublicDelegate;
-using CS_CommonAPI.Structures;
 using Microsoft.Win32;
 using System.Threading;
 using System.Diagnostics.Eventing.Reader;
 using System.Windows.Threading;
-using CS_CommonAPI.Enumeration;
 
-namespace UC_Dynamic {
+namespace UC_True_Color {
     public partial class UC_MainEntry : UserControl {
         #region 
         /// <summary>

@@ -11,7 +11,7 @@ using System.Management;
 using CS_CommonAPI;
 using GamingMonitor.Helper;
 
-namespace UC_Dynamic
+namespace UC_True_Color
 {
     /// <summary>
     /// UC_MainEntry.xaml 的互動邏輯

@@ -8,7 +8,6 @@ using System.ComponentModel;
 using Application = System.Windows.Application;
 using System.Windows.Media;
 using CS_CommonAPI;
-using CS_CommonAPI.ExtensionMethod;
 
 namespace UC_Dynamic
 {
@@ -53,6 +52,10 @@ namespace UC_Dynamic
         Default = 5,
     }
 
+}
+
+namespace UC_True_Color
+{
     public partial class UC_MainEntry : UserControl
     {
         /// <summary>

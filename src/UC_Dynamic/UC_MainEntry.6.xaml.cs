@@ -1,13 +1,4 @@
 using CS_CommonAPI;
-using CS_CommonAPI.Common_Language;
-using CS_CommonAPI.Component;
-using CS_CommonAPI.EDIDAPI;
-using CS_CommonAPI.Extend;
-using CS_CommonAPI.ExtensionMethod;
-using CS_CommonAPI.MonitorCommand;
-using CS_CommonAPI.Paths;
-using CS_CommonAPI.PlatformAPI;
-using CS_CommonAPI.Slate;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -17,16 +8,12 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using System.Security.Cryptography;
 using Microsoft.Win32;
-using PELRAVELMessageLevel;
-using Monitor_Control;
 using System.Threading;
 using System.Windows.Automation;
-using CS_CommonAPI.UAC;
-using CS_CommonAPI.MonitorData;
 using System.Text;
 using System.Management;
 
-namespace UC_Dynamic
+namespace UC_True_Color
 {
     /// <summary>
     /// UC_MainEntry.xaml 的互動邏輯
@@ -780,13 +767,13 @@ namespace UC_Dynamic
                             ModeTitle.SetValue(AutomationProperties.NameProperty, languageDictionary["T_TC_Eyerest_NB_AdobeRGB"]);
                             ModeContent.SetValue(AutomationProperties.NameProperty, languageDictionary["AdobeRGB_Content"]);
                             break;
-                        case (int)Enum_EyeRestMode_NB.DisplayP3:
+                        case (int)Enum_EyeRestMode_NB.DCIP3:
                             ModeTitle.Text = languageDictionary["T_TC_Eyerest_NB_DCIP3"].ToString();
                             ModeContent.Text = languageDictionary["DCI-P3_Content"].ToString();
                             ModeTitle.SetValue(AutomationProperties.NameProperty, languageDictionary["T_TC_Eyerest_NB_DCIP3"]);
                             ModeContent.SetValue(AutomationProperties.NameProperty, languageDictionary["DCI-P3_Content"]);
                             break;
-                        case (int)Enum_EyeRestMode_NB.DisplayP3_Native:
+                        case (int)Enum_EyeRestMode_NB.DisplayP3:
                             ModeTitle.Text = languageDictionary["T_TC_Eyerest_NB_DisplayP3"].ToString();
                             ModeContent.Text = languageDictionary["Display P3_Content"].ToString();
                             ModeTitle.SetValue(AutomationProperties.NameProperty, languageDictionary["T_TC_Eyerest_NB_DisplayP3"]);

@@ -10,7 +10,7 @@ using static MonitorControlLibrary.MonitorUnit;
 
 using CS_CommonAPI;
 
-namespace UC_Dynamic
+namespace UC_True_Color
 {
     /// <summary>
     /// UC_MainEntry.xaml 的互動邏輯
@@ -221,6 +221,12 @@ namespace UC_Dynamic
                     ListRadioButton_Sync.Add(Mode_Sync_MNT_10);
                     ListRadioButton_Sync.Add(Mode_Sync_MNT_11);
 
+                    // Each customize slider edits its own column of CurOptionValues.
+                    Slider_Gamma.OptionIndex = 0;
+                    Slider_Level.OptionIndex = 1;
+                    Slider_Brightness.OptionIndex = 2;
+                    Slider_Contrast.OptionIndex = 3;
+
                     StackButtonArray = new UserControl_SyncBTN[StackButtonArraySize];
 
 
@@ -230,10 +236,9 @@ namespace UC_Dynamic
 
                     if (string.IsNullOrEmpty(ApiDetectMoitorListString))
                     {
-                        // This loop ends only through the break below, once the registry value is
-                        // non-empty. While it stays empty, it polls every 500 ms, and the i < 20
-                        // check never ends the loop on its own.
-                        for (int i = 0; (string.IsNullOrEmpty(ApiDetectMoitorListString) || i < 20); i++)
+                        // Polls every 500 ms until the registry value is non-empty, for at most 20
+                        // tries.
+                        for (int i = 0; (string.IsNullOrEmpty(ApiDetectMoitorListString) && i < 20); i++)
                         {
                             if (string.IsNullOrEmpty(C_Registry.GetKeyValue("Component\\True Color\\Data", "List_ControlName_API")))
                             {

@@ -13,7 +13,7 @@ using GamingMonitor;
 using System.Management;
 using System.Threading;
 
-namespace UC_Dynamic
+namespace UC_True_Color
 {
     /// <summary>
     /// UC_MainEntry.xaml 的互動邏輯

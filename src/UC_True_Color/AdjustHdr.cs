@@ -540,6 +540,8 @@ namespace UC_True_Color
         }
         internal static void ClearUp()
         {
+            if (m_pMemBuffer == null)
+                return;
             Gdi32dll.SelectObject(m_hMemDC, m_OldObj);
             Gdi32dll.DeleteObject(m_hMemBmp);
             Gdi32dll.DeleteObject(m_hMemDC);

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Windows;
 
 using CS_CommonAPI;
-using CS_CommonAPI.ExtensionMethod;
 
 namespace UC_True_Color
 {

@@ -1,4 +1,4 @@
-using Gdi32dll;
+using static UC_True_Color.Gdi32dll;
 using GamingMonitor.Helper;
 using MonitorControlLibrary;
 using System;
@@ -7,7 +7,6 @@ using System.Windows;
 using System.Threading;
 using PI = CS_CommonAPI;
 using System.Windows.Forms;
-using CS_CommonAPI.Monitor;
 
 namespace UC_True_Color
 {
@@ -36,6 +35,7 @@ namespace UC_True_Color
         //Data object
         internal static string Path_RegData = "";
         internal static PI.Struct_PlatformInfo PlatformInfo;
+        internal static Enum_EyeRestMode CurEyeRestMode = Enum_EyeRestMode.Default;
         internal static Enum_EyeRestMode_Others CurEyeRestMode_Others = Enum_EyeRestMode_Others.Default;
         internal static Enum_EyeRestMode_MNT CurEyeRestMode_GamingOSD = Enum_EyeRestMode_MNT.User;
         internal static Enum_EyeRestMode_NB CurEyeRestMode_NB = Enum_EyeRestMode_NB.AdobeRGB;

@@ -15,13 +15,11 @@ namespace UC_True_Color
         {
             try
             {
-                // Rebuilt on each call so a new file starts when the date changes. This path and
-                // the directory created below are formatted differently, so the file may target a
-                // folder this method does not create.
+                // Rebuilt on each call so a new file starts when the date changes.
                 sLibLogPath = string.Format(@"{0}PELRAVEL Center\True Color\True Color_{1}.txt", DataCenter.PlatformInfo.Path_ProgramData, DateTime.Now.ToString("yyyy_MM_dd"));
                 if (!File.Exists(sLibLogPath))
                 {
-                    Directory.CreateDirectory($@"{DataCenter.PlatformInfo.Path_ProgramData}\MSI Center\True Color\");
+                    Directory.CreateDirectory(Path.GetDirectoryName(sLibLogPath));
                     using (FileStream fs = File.Create(sLibLogPath))
                     { }
                 }

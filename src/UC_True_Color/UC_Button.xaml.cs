@@ -1,4 +1,3 @@
-using CMonitorControlLibrary;
 using System;
 using System.Linq;
 using System.Windows;
@@ -45,6 +44,25 @@ namespace UC_True_Color
         Movie = 0x03,
         Customize = 0x04,
         Default = 0x05,
+    }
+    /// <summary>
+    /// The five modes of the legacy page.
+    /// </summary>
+    public enum Enum_EyeRestMode
+    {
+        EyeRest = 0x01,
+        Game = 0x02,
+        Movie = 0x03,
+        Customize = 0x04,
+        Default = 0x05,
+    }
+
+    /// <summary>
+    /// Family passed to SetMonitorModeByIndex: 3 for all other vendor monitors.
+    /// </summary>
+    public enum Enum_Mode_Status
+    {
+        Local_Mode = 3,
     }
     public partial class UserControl_SyncBTN : UserControl
     {

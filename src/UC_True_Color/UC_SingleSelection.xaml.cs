@@ -4,7 +4,6 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Media.Animation;
 using System.Windows.Interop;
 using System.Security;
-using CMonitorControlLibrary;
 using System.Management;
 
 namespace UC_True_Color

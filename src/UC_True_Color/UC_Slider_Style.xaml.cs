@@ -4,7 +4,6 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Media.Animation;
 
-using CMonitorControlLibrary;
 
 namespace UC_True_Color
 {

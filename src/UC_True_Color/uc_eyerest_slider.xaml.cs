@@ -1,4 +1,3 @@
-using Gdi32dll;
 using System;
 using System.Threading.Tasks;
 using System.Windows;
