@@ -30,7 +30,7 @@ namespace CS_CommonAPI
     public static class Log
     {
         private static object locker = new object();
-        public static string LogPath = Path.Combine(Path.GetTempPath(), "PELRAVEL Center Host.log");
+        private static readonly string LogPath = Path.Combine(Path.GetTempPath(), "PELRAVEL Center Host.log");
 
         public static void LibLogWriter(string message, bool failed)
         {
