@@ -661,6 +661,7 @@ namespace UC_True_Color
                 // each external screen has its own value.
                 int PromoteMode = C_Registry.GetKeyIntValue("Component\\True Color\\Data", "PromoteMode");
                 RegOthersData = C_Registry.GetKeyIntValue(DataCenter.Path_RegData, "EyeRestMode_" + CurrentMonitorFriendlyName);
+                if (RegOthersData == -1) RegOthersData = 5;
                 DataCenter.CurEyeRestMode_Others = (Enum_EyeRestMode_Others)RegOthersData;
                 // When the stored mode equals PromoteMode, the promotion is cleared before the
                 // mode is applied.

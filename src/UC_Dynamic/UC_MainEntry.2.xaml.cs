@@ -324,6 +324,7 @@ namespace UC_True_Color
                             }
                             StackButtonArray[CurrentMonitorIndex].stack_button.IsChecked = true;
                             RegOthersData = C_Registry.GetKeyIntValue(DataCenter.Path_RegData, "EyeRestMode_" + UC_DetectedMonitorList[CurrentMonitorIndex]);
+                            if (RegOthersData == -1) RegOthersData = 5;
                             DataCenter.CurEyeRestMode_Others = (Enum_EyeRestMode_Others)RegOthersData;
                             SendData_Others(DataCenter.CurEyeRestMode_Others, true);
                             ModifyUIButton("Others");

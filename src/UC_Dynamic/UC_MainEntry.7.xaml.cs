@@ -112,10 +112,10 @@ namespace UC_True_Color
             try
             {
                 // The payload is a single string in the form "<monitor>;<value>", with the current
-                // slider value after the semicolon. The monitor is looked up through
+                // slider value, rounded to the whole number a DWORD holds, after the semicolon. The monitor is looked up through
                 // DataCenter.MainEntry, so it must already be set.
                 DataCenter.MainEntry.SetAPI_CMD_Set_Data_DWord(DataCenter.MainEntry.UC_DetectedMonitorList[DataCenter.MainEntry.CurrentMonitorIndex] + "_EyeRestSliderValue;" +
-                    EyeRest_Slider_Gamma._slider.Value.ToString()
+                    Convert.ToInt32(EyeRest_Slider_Gamma._slider.Value).ToString()
                 );
             }
             catch
@@ -181,6 +181,7 @@ namespace UC_True_Color
                     {
                         DataCenter.OriginalOptionValues[i] = new int[4];
                         DataCenter.CurOptionValues[i] = new int[4];
+                        LoadCustomizeData(i);
                     }
 
                     // The order of the buttons added here defines their list index, so any code
@@ -220,12 +221,6 @@ namespace UC_True_Color
                     ListRadioButton_Sync.Add(Mode_Sync_MNT_9);
                     ListRadioButton_Sync.Add(Mode_Sync_MNT_10);
                     ListRadioButton_Sync.Add(Mode_Sync_MNT_11);
-
-                    // Each customize slider edits its own column of CurOptionValues.
-                    Slider_Gamma.OptionIndex = 0;
-                    Slider_Level.OptionIndex = 1;
-                    Slider_Brightness.OptionIndex = 2;
-                    Slider_Contrast.OptionIndex = 3;
 
                     StackButtonArray = new UserControl_SyncBTN[StackButtonArraySize];
 

@@ -14,15 +14,16 @@ namespace UC_True_Color
         #region Monitor command
         /// <summary>
         /// Applies a mode to vendor monitor #index. family: 1 for _Creator (read back as SRGB), 2
-        /// for _Summit (Scarlet), 3 for all other vendor monitors (Scarlet Updater); SendMonitorCmd
-        /// numbers the same three 0, 1 and 2. isBusy stays set until the command has finished.
+        /// for _Summit (Scarlet), 3 for all other vendor monitors (Scarlet Updater), each sent
+        /// through the SendMonitorCmd type whose table GetScarleMode(family) reads back: 1, 2 and
+        /// 0 (Normal). isBusy stays set until the command has finished.
         /// </summary>
         private void SetMonitorModeByIndex(int index, int mode, int family)
         {
             isBusy = true;
             sendMonitorCmd.MonitorIndex = index;
             sendMonitorCmd.Mode = mode;
-            sendMonitorCmd.MonitorTypeCmd = (short)(family - 1);
+            sendMonitorCmd.MonitorTypeCmd = (short)(family % 3);
             sendMonitorCmd.DeviceChanged();
         }
 
@@ -149,11 +150,14 @@ namespace UC_True_Color
         }
 
         /// <summary>
-        /// Writes the notebook's colour space where its own software reads it. bSelfSetNBStyle is
-        /// set first, so the watcher does not reload the panel's own write.
+        /// Writes the notebook's colour space where its own software reads it, only when it is one
+        /// that Enum_EyeRestMode_NB names and differs from the stored one. bSelfSetNBStyle is set
+        /// first, so the watcher does not reload the panel's own write.
         /// </summary>
         private void SetColorThemeValue(short nbMode)
         {
+            if (!Enum.IsDefined(typeof(Enum_EyeRestMode_NB), (int)nbMode) || Equals(Microsoft.Win32.Registry.GetValue(TrueColorPath, "CurrentColorSpace", null), (int)nbMode))
+                return;
             bSelfSetNBStyle = true;
             Microsoft.Win32.Registry.SetValue(TrueColorPath, "CurrentColorSpace", (int)nbMode, Microsoft.Win32.RegistryValueKind.DWord);
         }

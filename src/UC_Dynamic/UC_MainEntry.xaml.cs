@@ -105,6 +105,11 @@ namespace UC_True_Color
         public UC_MainEntry()
         {
             InitializeComponent();
+            // Each customize slider edits its own column of CurOptionValues.
+            Slider_Gamma.OptionIndex = 0;
+            Slider_Level.OptionIndex = 1;
+            Slider_Brightness.OptionIndex = 2;
+            Slider_Contrast.OptionIndex = 3;
 
             //language
             ResourceDictionary dict = new ResourceDictionary();

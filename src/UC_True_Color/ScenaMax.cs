@@ -9,19 +9,19 @@ namespace UC_True_Color
     public class ScenaMax
     {
         /// <summary>
-        /// Types 0 to 2 compute the ramp from gamma, level (gain), brightness (offset) and contrast
-        /// (slope about mid-grey), each on the customize sliders' scale of 0 to 10 with 5 neutral.
-        /// Type 3 is the eye-rest row: ramp holds the eye-care curve and is
-        /// left as it is, and the first value (the slider's level) moves the screen from the
-        /// straight ramp (0) to that curve (100).
+        /// Each customize preset (types 0 to 3) computes the ramp from gamma, level (gain),
+        /// brightness (offset) and contrast (slope about mid-grey), each on the customize sliders'
+        /// scale of 0 to 10 with 5 neutral. The eye-rest slider's call (eyeCare) blends instead:
+        /// ramp holds the eye-care curve and is left as it is, and the first value (the slider's
+        /// level) moves the screen from the straight ramp (0) to that curve (100).
         /// </summary>
-        public void CalculateRamp(ref Gdi32dll.RAMP ramp, int gamma, int level, int brightness, int contrast, int type, bool apply)
+        public void CalculateRamp(ref Gdi32dll.RAMP ramp, int gamma, int level, int brightness, int contrast, int type, bool apply, bool eyeCare = false)
         {
-            Gdi32dll.RAMP result = type == 3 ? new Gdi32dll.RAMP(0) : ramp;
+            Gdi32dll.RAMP result = eyeCare ? new Gdi32dll.RAMP(0) : ramp;
             for (int i = 0; i < 256; i++)
             {
                 double x = i / 255.0;
-                if (type == 3)
+                if (eyeCare)
                 {
                     result.Red[i] = Level(x + (ramp.Red[i] / 65535.0 - x) * gamma / 100.0);
                     result.Green[i] = Level(x + (ramp.Green[i] / 65535.0 - x) * gamma / 100.0);

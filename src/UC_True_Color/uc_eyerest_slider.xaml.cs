@@ -99,7 +99,7 @@ namespace UC_True_Color
             if (C_Monitor.List_DesktopDC.Count > 0)
             {
                 // The row index 3 here must match the row written above.
-                DataCenter._ScenaMax.CalculateRamp(ref rampEyeCare, DataCenter.EyeRestOptionValues[3][0],DataCenter.EyeRestOptionValues[3][1], DataCenter.EyeRestOptionValues[3][2], DataCenter.EyeRestOptionValues[3][3], 3, true);//最后参数 是否初始化
+                DataCenter._ScenaMax.CalculateRamp(ref rampEyeCare, DataCenter.EyeRestOptionValues[3][0],DataCenter.EyeRestOptionValues[3][1], DataCenter.EyeRestOptionValues[3][2], DataCenter.EyeRestOptionValues[3][3], 3, eyeCare: true, apply: true);//最后参数 是否初始化
             }
         }
         #endregion

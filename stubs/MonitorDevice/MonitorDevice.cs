@@ -2,6 +2,9 @@
 // It implements IMonitor over a JSON file that lists the attached monitors; the environment
 // variable TRUECOLOR_MONITORS names that file. No variable or no file: no monitor hub.
 // File: [ { "Model": 1, "BarCode": "...", "DCBarCode": "...", "UARTVersion": 17 }, ... ]
+// Each monitor keeps the last value written per command, and one game-mode register, which
+// GetGameMode reads: a GetSRGB or GetScarleMode write sets it to the value, a GetTrueColor write
+// to the value plus 4.
 using MonitorControlLibrary.Interface;
 using Newtonsoft.Json;
 using System;
@@ -62,6 +65,8 @@ namespace MonitorControlLibrary
             if (index < 0 || index >= monitors.Count)
                 return false;
             values[cmd + "#" + index] = value;
+            if (cmd == CommandType.GetSRGB || cmd == CommandType.GetScarleMode || cmd == CommandType.GetTrueColor)
+                values[CommandType.GetGameMode + "#" + index] = cmd == CommandType.GetTrueColor ? value + 4 : value;
             return true;
         }
 

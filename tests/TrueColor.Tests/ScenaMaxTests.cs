@@ -5,10 +5,10 @@ namespace TrueColor.Tests
 {
     public class ScenaMaxTests
     {
-        private static ushort[] Ramp(int gamma, int level, int brightness, int contrast)
+        private static ushort[] Ramp(int gamma, int level, int brightness, int contrast, int type = 0)
         {
             Gdi32dll.RAMP ramp = new Gdi32dll.RAMP(0);
-            new ScenaMax().CalculateRamp(ref ramp, gamma, level, brightness, contrast, 0, false);
+            new ScenaMax().CalculateRamp(ref ramp, gamma, level, brightness, contrast, type, false);
             Assert.Equal(ramp.Red, ramp.Green);
             Assert.Equal(ramp.Red, ramp.Blue);
             return ramp.Red;
@@ -38,6 +38,14 @@ namespace TrueColor.Tests
             Assert.True(contrast[64] < straight[64]);
             Assert.True(contrast[192] > straight[192]);
             Assert.InRange(contrast[127], straight[127] - 300, straight[127] + 300);
+        }
+
+        [Fact]
+        public void PresetFourOnTheUserRampMovesWithEachOfItsValuesAsPresetsOneToThreeDo()
+        {
+            int[][] values = { new[] { 5, 5, 5, 5 }, new[] { 8, 5, 5, 5 }, new[] { 5, 3, 5, 5 }, new[] { 5, 5, 7, 5 }, new[] { 5, 5, 5, 8 } };
+            foreach (int[] v in values)
+                Assert.Equal(Ramp(v[0], v[1], v[2], v[3]), Ramp(v[0], v[1], v[2], v[3], 3));
         }
     }
 }

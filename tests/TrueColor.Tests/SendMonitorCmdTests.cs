@@ -71,6 +71,18 @@ namespace TrueColor.Tests
         }
 
         [Fact]
+        public void EveryModeOfMag274UpfSentAsTypeZeroReadsBackThroughGetScarleModeThree()
+        {
+            // The modes of MAG 274UPF's line in TrueColor_GamingOSD.dat; SetMonitorModeByIndex
+            // sends its family (3) as type 0.
+            foreach (int mode in new[] { 0, 3, 4, 5, 8, 1, 2 })
+            {
+                Assert.True(Send(0, mode, 0));
+                Assert.Equal(mode, worker.Cmd.GetScarleMode(3));
+            }
+        }
+
+        [Fact]
         public void AMonitorThatDoesNotAnswerGetsNoWriteAndNoFinish()
         {
             Assert.False(Send(5, 3, 0));
