@@ -1,5 +1,6 @@
 // Stand-in for the host application's SDK: the host core that receives a plug-in's commands.
-// It applies the data commands that go to the registry and logs every command it gets.
+// It applies the data commands that go to the registry, writing a value only when it changes,
+// and logs every command it gets.
 using System;
 using System.Text;
 

@@ -71,12 +71,15 @@ namespace CS_CommonAPI
         }
 
         /// <summary>
-        /// What the host core writes for its plug-ins: a number as DWORD, anything else as text.
+        /// What the host core writes for its plug-ins: a number as DWORD, anything else as text,
+        /// and only when it differs from what the registry holds, so that no watcher is woken by
+        /// a rewrite of the same value.
         /// </summary>
         public static void SetKeyValue(string keyUnderHKLM, string valueName, object value)
         {
             using (RegistryKey key = Registry.LocalMachine.CreateSubKey(keyUnderHKLM))
-                key.SetValue(valueName, value, value is int ? RegistryValueKind.DWord : RegistryValueKind.String);
+                if (!value.Equals(key.GetValue(valueName)))
+                    key.SetValue(valueName, value, value is int ? RegistryValueKind.DWord : RegistryValueKind.String);
         }
     }
 }
