@@ -112,8 +112,8 @@ namespace UC_True_Color
             try
             {
                 // The payload is a single string in the form "<monitor>;<value>", with the current
-                // slider value, rounded to the whole number a DWORD holds, after the semicolon. The monitor is looked up through
-                // DataCenter.MainEntry, so it must already be set.
+                // slider value, rounded to the whole number a DWORD holds, after the semicolon. The
+                // monitor is looked up through DataCenter.MainEntry, so it must already be set.
                 DataCenter.MainEntry.SetAPI_CMD_Set_Data_DWord(DataCenter.MainEntry.UC_DetectedMonitorList[DataCenter.MainEntry.CurrentMonitorIndex] + "_EyeRestSliderValue;" +
                     Convert.ToInt32(EyeRest_Slider_Gamma._slider.Value).ToString()
                 );
