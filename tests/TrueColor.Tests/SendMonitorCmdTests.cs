@@ -1,5 +1,7 @@
 using MonitorControlLibrary;
+using Newtonsoft.Json.Linq;
 using System;
+using System.IO;
 using System.Threading;
 using UC_True_Color;
 using Xunit;
@@ -71,14 +73,19 @@ namespace TrueColor.Tests
         }
 
         [Fact]
-        public void EveryModeOfMag274UpfSentAsTypeZeroReadsBackThroughGetScarleModeThree()
+        public void EveryModeOfEveryGamingOsdLineReadsBackThroughItsFamilysGetScarleMode()
         {
-            // The modes of MAG 274UPF's line in TrueColor_GamingOSD.dat; SetMonitorModeByIndex
-            // sends its family (3) as type 0.
-            foreach (int mode in new[] { 0, 3, 4, 5, 8, 1, 2 })
+            // SetMonitorModeByIndex sends a _Creator line (family 1) as type 1 and the others
+            // (family 3) as type 0; a _Creator line's modes go to monitor 1, which takes no type-0 write.
+            JObject osd = JObject.Parse(File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", "TrueColor_GamingOSD.dat")));
+            foreach (JToken model in osd["Model"])
             {
-                Assert.True(Send(0, mode, 0));
-                Assert.Equal(mode, worker.Cmd.GetScarleMode(3));
+                bool creator = model["Name"].ToString().IndexOf("_Creator") != -1;
+                foreach (int mode in model["Mode"].Values<int>())
+                {
+                    Assert.True(Send(creator ? 1 : 0, mode, (short)(creator ? 1 : 0)));
+                    Assert.Equal(mode, worker.Cmd.GetScarleMode((short)(creator ? 1 : 3)));
+                }
             }
         }
 
