@@ -76,9 +76,9 @@ namespace UC_True_Color
                 if (AllSync.IsChecked == false && AllSync.Visibility == Visibility.Visible || AllSync.Visibility == Visibility.Collapsed)
                 {
                     Modify_AllTypeCollapsed();
-                    // An index at or past the last entry goes back to 0, and so does a negative
-                    // one, before it is used to index the list.
-                    if (CurrentMonitorIndex >= this.UC_DetectedMonitorList.Count - 1 && this.UC_DetectedMonitorList.Count > 0)
+                    // An index past the last entry goes back to 0, and so does a negative one,
+                    // before it is used to index the list.
+                    if (CurrentMonitorIndex >= this.UC_DetectedMonitorList.Count && this.UC_DetectedMonitorList.Count > 0)
                         CurrentMonitorIndex = 0;
                     if (CurrentMonitorIndex < 0)
                         CurrentMonitorIndex = 0;
@@ -190,9 +190,7 @@ namespace UC_True_Color
                             {
                                 try
                                 {
-                                    // In this branch the device index is the list position, not
-                                    // the number after '#' as in the branch above.
-                                    sendMonitorCmd.MonitorIndex = i;
+                                    sendMonitorCmd.MonitorIndex = Convert.ToInt16(this.UC_DetectedMonitorList[i].Split('#')[1]);
                                     if (DataCenter.PlatformInfo.PlatformType == Enum_Platform.IntelPLS)
                                     {
                                         if (this.UC_DetectedMonitorList[i].IndexOf("_Creator") != -1)
@@ -227,10 +225,10 @@ namespace UC_True_Color
                                 }
                                 catch (Exception)
                                 {
-                                    // On failure only the current mode is set to User.
-                                    // RegGamingOSDData keeps its previous value, and that value is
+                                    // On failure the mode is taken as User, and that value is
                                     // written into NBData below.
                                     DataCenter.CurEyeRestMode_GamingOSD = Enum_EyeRestMode_MNT.User;
+                                    RegGamingOSDData = (int)Enum_EyeRestMode_MNT.User;
                                 }
                                 if (NBData == "")
                                 {
@@ -361,11 +359,11 @@ namespace UC_True_Color
 
             CurrentMonitorFriendlyName = ButtonInfo[1];
             var CurrentMonitorIndex_Reg = C_Registry.GetKeyIntValue(DataCenter.Path_RegData, "MonitorIndex_UC");
-            // The UI position is always stored. The position in API_DetectedMonitorList is sent
-            // only for entries found there by substring match, and if several match, the last
-            // match is the final value sent.
+            // The UI position is always stored. For an other monitor, the position in
+            // API_DetectedMonitorList is sent only for entries found there by substring match, and
+            // if several match, the last match is the final value sent.
             SetAPI_CMD_Set_Data_DWord("MonitorIndex_UC;" + CurrentMonitorIndex.ToString());
-            if (!UC_DetectedMonitorList[CurrentMonitorIndex].Contains("PELRAVEL") || !UC_DetectedMonitorList[CurrentMonitorIndex].Contains("NB"))
+            if (!UC_DetectedMonitorList[CurrentMonitorIndex].Contains("PELRAVEL") && !UC_DetectedMonitorList[CurrentMonitorIndex].Contains("NB"))
             {
                 for (int i = 0; i < API_DetectedMonitorList.Count; i++)
                 {
@@ -390,6 +388,7 @@ namespace UC_True_Color
                     }
                     else if (this.UC_DetectedMonitorList[i].Contains("PELRAVEL"))
                     {
+                        bool bModeRead = true;
                         try
                         {
                             // The '#' part gives the device index here on every platform. The
@@ -432,6 +431,7 @@ namespace UC_True_Color
                         catch (Exception ex2)
                         {
                             RegGamingOSDData = 0;
+                            bModeRead = false;
                         }
                         // -1 from GetScarleMode is treated as mode 0 before it is cast and
                         // reported.
@@ -448,9 +448,9 @@ namespace UC_True_Color
 
 
 
-                        // Always true inside this branch. It applies the mode that was just read
-                        // to each monitor, not only the clicked one.
-                        if (this.UC_DetectedMonitorList[i].Contains("PELRAVEL"))
+                        // It applies the mode that was just read to each monitor, not only the
+                        // clicked one. A monitor whose mode could not be read keeps its own.
+                        if (bModeRead && this.UC_DetectedMonitorList[i].Contains("PELRAVEL"))
                         {
                             var MonitorIndex = 0;
                             // Without '#', the device index defaults to 0.
@@ -601,8 +601,9 @@ namespace UC_True_Color
                     }
                     else if (this.UC_DetectedMonitorList[i].Contains("PELRAVEL"))
                     {
-                        // Unlike the other paths, no MonitorIndex is set and no try surrounds
-                        // these calls. A failure here leaves this method through the exception.
+                        // Unlike the other paths, no try surrounds these calls. A failure here
+                        // leaves this method through the exception.
+                        sendMonitorCmd.MonitorIndex = Convert.ToInt16(this.UC_DetectedMonitorList[i].Split('#')[1]);
                         if (DataCenter.PlatformInfo.PlatformType == Enum_Platform.IntelPLS)
                         {
                             if (this.UC_DetectedMonitorList[i].IndexOf("_Creator") != -1)

@@ -46,9 +46,10 @@ namespace UC_True_Color
                 int Reg_CurrentMonitor = C_Registry.GetExternKeyIntValue(strKey, "CurrentMonitor");
                 if (Reg_CurrentMonitor < 0)
                     return;
-                // A monitor number past the one the panel knows about falls back to monitor 1. The
-                // fallback is also sent out as "CurrentMonitor,1" so the other side stays in step.
-                if ((Reg_CurrentMonitor - 1) > CurrentMonitorIndex)
+                // A monitor number past the monitors the panel knows about falls back to monitor
+                // 1. The fallback is also sent out as "CurrentMonitor,1" so the other side stays
+                // in step.
+                if ((Reg_CurrentMonitor - 1) >= UC_DetectedMonitorList.Count)
                 {
                     Reg_CurrentMonitor = 1;
                     string strTemp = "CurrentMonitor," + 1.ToString();

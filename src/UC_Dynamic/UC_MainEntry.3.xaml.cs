@@ -48,9 +48,11 @@ namespace UC_True_Color {
                 return;
             }
             // The flag stays false for the whole update. Dispatcher.Invoke is synchronous, so the
-            // flag is set back to true only after the UI block below has finished.
+            // flag is set back to true only after the UI block below has finished, or has thrown.
             this.bCurrentModeChange = false;
             // Response update UI in main thread
+            try
+            {
             this.Dispatcher.Invoke(new Action(() =>
             {
                 String SyncMode_Enum = C_Registry.GetExternKeyValue("SOFTWARE\\Wow6432Node\\PELRAVEL\\PELRAVEL Center\\SyncData", "CurrentMode");
@@ -420,14 +422,12 @@ namespace UC_True_Color {
                                             SyncMode_Enum += (MNT_NOW).ToString();
                                         }
                                         #region PELRAVEL MA,MP,ME Apply Mode When AP Start
-                                        // This check uses the name of the currently selected
-                                        // monitor, while the mode is written to monitor i - 1.
-                                        if (UC_DetectedMonitorList[CurrentMonitorIndex].IndexOf("_Creator") == -1)//Only Except Creator Monitors which have MFT issue
+                                        if (UC_DetectedMonitorList[i - 1].IndexOf("_Creator") == -1)//Only Except Creator Monitors which have MFT issue
                                         {
                                             if (
-                                                    (UC_DetectedMonitorList[CurrentMonitorIndex].Contains("PELRAVEL MA") ||
-                                                     UC_DetectedMonitorList[CurrentMonitorIndex].Contains("PELRAVEL MP") ||
-                                                     UC_DetectedMonitorList[CurrentMonitorIndex].Contains("PELRAVEL ME"))
+                                                    (UC_DetectedMonitorList[i - 1].Contains("PELRAVEL MA") ||
+                                                     UC_DetectedMonitorList[i - 1].Contains("PELRAVEL MP") ||
+                                                     UC_DetectedMonitorList[i - 1].Contains("PELRAVEL ME"))
                                                  )
                                             {
                                                 try
@@ -485,12 +485,12 @@ namespace UC_True_Color {
                                         SyncMode_Enum += (MNT_NOW).ToString();
                                     }
                                     #region PELRAVEL MA,MP,ME Apply Mode When AP Start
-                                    if (UC_DetectedMonitorList[CurrentMonitorIndex].IndexOf("_Creator") == -1)//Only Except Creator Monitors which have MFT issue
+                                    if (UC_DetectedMonitorList[i - 1].IndexOf("_Creator") == -1)//Only Except Creator Monitors which have MFT issue
                                     {
                                         if (
-                                            (UC_DetectedMonitorList[CurrentMonitorIndex].Contains("PELRAVEL MA") ||
-                                             UC_DetectedMonitorList[CurrentMonitorIndex].Contains("PELRAVEL MP") ||
-                                             UC_DetectedMonitorList[CurrentMonitorIndex].Contains("PELRAVEL ME"))
+                                            (UC_DetectedMonitorList[i - 1].Contains("PELRAVEL MA") ||
+                                             UC_DetectedMonitorList[i - 1].Contains("PELRAVEL MP") ||
+                                             UC_DetectedMonitorList[i - 1].Contains("PELRAVEL ME"))
                                          )
                                         {
                                             try
@@ -507,7 +507,7 @@ namespace UC_True_Color {
                                     }
                                     #endregion//PELRAVEL MA,MP,ME Apply Mode When AP Start
                                 }
-                                else if (UC_DetectedMonitorList[0].Contains("NB"))
+                                else if (UC_DetectedMonitorList[i - 1].Contains("NB"))
                                 { //NB
                                     int MNT_NOW = C_Registry.GetKeyIntValue("Component\\True Color\\Data", "EyeRestMode_NB");
                                     //ModeNB
@@ -671,12 +671,14 @@ namespace UC_True_Color {
 
 
             }));
-
-
-            // Runs after the synchronous Invoke, which means after all UI and driver writes above
-            // have been issued.
-            SetAPI_CMD_Set_Data("AutoMode_UI;");
-            this.bCurrentModeChange = true;
+            }
+            finally
+            {
+                // Runs after the synchronous Invoke, which means after all UI and driver writes
+                // above have been issued.
+                SetAPI_CMD_Set_Data("AutoMode_UI;");
+                this.bCurrentModeChange = true;
+            }
         }
 
         /// <summary>
@@ -722,9 +724,10 @@ namespace UC_True_Color {
                         List<String> monitors = new List<string>(CS_CommonAPI.C_Registry.GetKeyValue("Component\\True Color\\Data", "List_ControlName_UC").Split(new Char[] { ',' }));
                         int monitorIndex = CS_CommonAPI.C_Registry.GetKeyIntValue("Component\\True Color\\Data", "MonitorIndex_API");
 
-                        // MonitorIndex_API is used only when it is smaller than the UC list count.
-                        // Otherwise the selection stays at 0.
-                        if(monitors.Count>monitorIndex)
+                        // MonitorIndex_API is used only when it is a position in the UC list: not
+                        // missing (-1) and smaller than the list count. Otherwise the selection
+                        // stays at 0.
+                        if(monitors.Count>monitorIndex && monitorIndex >= 0)
                         {
                             CurrentMonitorIndex = monitorIndex;
                         }

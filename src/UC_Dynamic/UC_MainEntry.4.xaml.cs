@@ -359,13 +359,8 @@ namespace UC_True_Color
                             }
                             else if (UC_DetectedMonitorList[i - 1].Contains("NB"))
                             {
-                                for (int j = 0; j < bSupportStyle[i - 1].Count; j++)
-                                {
-                                    if (bSupportStyle[i - 1][j] == Enum_EyeRestMode_MNT.Gamer.ToString())
-                                    {
-                                        SyncDataSet += (j + 1).ToString();
-                                    }
-                                }
+                                // The NB field keeps the mode value set above.
+                                SyncDataSet += strSyncData_pair[i].ToString();
                             }
                             else
                             {

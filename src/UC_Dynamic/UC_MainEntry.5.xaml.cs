@@ -134,16 +134,16 @@ namespace UC_True_Color
                                     }
                                     else
                                     {
-                                        // Both branches break on the first pass, so only the first
-                                        // listed entry is compared against. The break at 118 then
-                                        // ends the search after one addition.
+                                        // The entry is added only after it has been compared with
+                                        // every listed entry. The break below then ends the search
+                                        // after one addition.
                                         for (int a = 0; a < UC_DetectedMonitorList.Count; a++)
                                         {
                                             if (bSupportGamingOSD[j] == UC_DetectedMonitorList[a])
                                             {
                                                 break;
                                             }
-                                            else
+                                            else if (a == UC_DetectedMonitorList.Count - 1)
                                             {
                                                 UC_DetectedMonitorList.Add(bSupportGamingOSD[j]);
                                                 bool_Append = true;
@@ -697,7 +697,7 @@ namespace UC_True_Color
 
                 // The warning appears only with sync off and when some detected screens were not
                 // kept.
-                if (API_DetectedMonitorList.Count > UC_DetectedMonitorList.Count && SyncFunc == "False")
+                if (API_DetectedMonitorList.Count > UC_DetectedMonitorList.Count && SyncFunc != "True")
                 {
                     Grid_Warning_PopWindow.Visibility = Visibility.Visible;
                 }

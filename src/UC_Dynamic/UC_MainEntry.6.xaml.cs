@@ -466,7 +466,9 @@ namespace UC_True_Color
                                 else
                                 {
                                     for (int k = 0; k < bSupportGamingOSD.Count; k++)
-                                        if (MNTSupportList[i] != bSupportGamingOSD[k])
+                                        if (MNTSupportList[i] == bSupportGamingOSD[k])
+                                            break;
+                                        else if (k == bSupportGamingOSD.Count - 1)
                                             { bSupportGamingOSD.Add(MNTSupportList[i]); break; }
                                 }
                             }
@@ -516,7 +518,7 @@ namespace UC_True_Color
                 else
                 {
                     // The match is a substring match. "#1" also matches "#10".
-                    if (arValue[i].Contains("#" + CurrentMonitorIndex))
+                    if (arValue[i].Contains("#" + CurrentPELRAVELMonitorIndex))
                     {
                         JSON_Bytes = System.Text.Encoding.UTF8.GetBytes(arValue[i] + "," + Mode);
                         Array.Resize(ref DataCenter.CMD_Send_TrueColorSyncValue, 1 + JSON_Bytes.Length);
@@ -538,22 +540,23 @@ namespace UC_True_Color
         }
 
         /// <summary>
-        /// Same as the click handler, but for a given screen index. Here the index is also passed
-        /// as the PELRAVEL monitor index.
+        /// Same as the click handler, but for a given screen index. The PELRAVEL monitor index is
+        /// the number after '#' in that screen's name.
         /// </summary>
         private void RadioButton_EyeRestMode_MNT_Click_GameMode(object sender, int Index)
         {
+            int PELRAVELMonitorIndex = Convert.ToInt32(UC_DetectedMonitorList[Index].Split('#')[1]);
             (sender as RadioButton).IsEnabled = false;
             var aRadioButton = sender as RadioButton;
             int Mode = Convert.ToUInt16((sender as RadioButton).Tag);
             DataCenter.CurEyeRestMode_GamingOSD = (Enum_EyeRestMode_MNT)Mode;
             SendData_GamingOSD(DataCenter.CurEyeRestMode_GamingOSD, Index, true);
             if (UC_DetectedMonitorList[Index].Contains("_Creator"))
-                SetMonitorModeByIndex(Index, Mode, 1);
+                SetMonitorModeByIndex(PELRAVELMonitorIndex, Mode, 1);
             else if (UC_DetectedMonitorList[Index].Contains("_Summit"))
-                SetMonitorModeByIndex(Index, Mode, 2);
+                SetMonitorModeByIndex(PELRAVELMonitorIndex, Mode, 2);
             else
-                SetMonitorModeByIndex(Index, Mode, 3);
+                SetMonitorModeByIndex(PELRAVELMonitorIndex, Mode, 3);
             aRadioButton.IsEnabled = true;
 
             string[] arValue = C_Registry.GetKeyValue("Component\\True Color\\Data", "DetectedMonitorList").Split(',');
@@ -568,7 +571,7 @@ namespace UC_True_Color
                 }
                 else
                 {
-                    if (arValue[i].Contains("#" + Index))
+                    if (arValue[i].Contains("#" + PELRAVELMonitorIndex))
                     {
                         JSON_Bytes = System.Text.Encoding.UTF8.GetBytes(arValue[i] + "," + Mode);
                         Array.Resize(ref DataCenter.CMD_Send_TrueColorSyncValue, 1 + JSON_Bytes.Length);

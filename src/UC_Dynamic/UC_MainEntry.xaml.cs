@@ -123,7 +123,7 @@ namespace UC_True_Color
             // stacking duplicate language and icon dictionaries.
             foreach (var resourcedict in Application.Current.Resources.MergedDictionaries)
             {
-                if (resourcedict.Source.ToString().Contains("pack://application:,,,/UC_True Color;Component/"))
+                if (resourcedict.Source != null && resourcedict.Source.ToString().Contains("pack://application:,,,/UC_True Color;Component/"))
                 {
                     resourceDictionariesToRemove.Add(resourcedict);
                 }
@@ -169,16 +169,17 @@ namespace UC_True_Color
             }
             catch
             {
-                dict_Icon.Source = new Uri(@"pack://application:,,,/UC_True Color;Component/Resources/Img/Gaming.xaml", System.UriKind.Relative);
+                dict_Icon.Source = new Uri(@"pack://application:,,,/UC_True Color;Component/Resources/Img/Gaming.xaml", System.UriKind.RelativeOrAbsolute);
             }
             Application.Current.Resources.MergedDictionaries.Add(dict_Icon);
 
             string Reg_True_Color_API_Version = CS_CommonAPI.C_Registry.GetKeyValue(@"Component\True Color", "Version");//eg:3.0.0
-            string  [] arrayStr=Reg_True_Color_API_Version.Split('.');
+            string  [] arrayStr=(Reg_True_Color_API_Version ?? "").Split('.');
             // Only the major part of the version string decides the page: a value such as "3.0.0"
             // gives 3 and selects the new page, while "1.9.2" gives 1 and selects the legacy page.
+            // A missing version takes the new page, which then loads no data (see below).
             // Convert.ToInt16 throws on a non-numeric or out-of-range major part.
-            int VersionNo=Convert.ToInt16(arrayStr[0]);
+            int VersionNo=arrayStr[0] == "" ? 2 : Convert.ToInt16(arrayStr[0]);
             if (VersionNo < 2)
             {
                 bNewPage = false;
@@ -693,11 +694,12 @@ namespace UC_True_Color
                 LoadEyeRestValues_Old();
             }
 
-            // This runs on both pages. Each call to ReLoad adds another OnCmdFinished
-            // subscription, so the handler runs once for every earlier reload.
+            // This runs on both pages. The OnCmdFinished handler is removed before it is added, so
+            // it stays subscribed once however often ReLoad runs.
             monitorUnit = MonitorUnit.GetInstance();
 
             sendMonitorCmd = SendMonitorCmd.GetInstance();
+            sendMonitorCmd.OnCmdFinished -= SendMonitorCmd_OnCmdFinished;
             sendMonitorCmd.OnCmdFinished += SendMonitorCmd_OnCmdFinished;
             sendMonitorCmd.Start();
         }

@@ -544,7 +544,7 @@ namespace UC_True_Color
                 return;
             Gdi32dll.SelectObject(m_hMemDC, m_OldObj);
             Gdi32dll.DeleteObject(m_hMemBmp);
-            Gdi32dll.DeleteObject(m_hMemDC);
+            Gdi32dll.DeleteDC(m_hMemDC);
             m_pMemBuffer = null;
         }
         /// <summary>
@@ -555,7 +555,7 @@ namespace UC_True_Color
         {
             if (C_Monitor.List_m_hMemDC[DataCenter.MainEntry.CurrentMonitorIndex] != IntPtr.Zero)
             {
-                Gdi32dll.BitBlt(C_Monitor.List_m_hMemDC[DataCenter.MainEntry.CurrentMonitorIndex], 0, 0, m_nScreenWidth, m_nScreenHeight, C_Monitor.List_DesktopDC[DataCenter.MainEntry.CurrentMonitorIndex], 0, 0, (uint)Gdi32dll.SRCCOPY);
+                Gdi32dll.BitBlt(m_hMemDC, 0, 0, m_nScreenWidth, m_nScreenHeight, C_Monitor.List_DesktopDC[DataCenter.MainEntry.CurrentMonitorIndex], 0, 0, (uint)Gdi32dll.SRCCOPY);
                 Gdi32dll.GetBitmapBits(m_hMemBmp, (uint)(m_nScreenWidth * m_nScreenHeight * 4), m_pMemBuffer);
                 HdrToTable(ref m_pMemBuffer, m_nScreenWidth, m_nScreenHeight, ref m_bufferedTable);
 

@@ -93,6 +93,7 @@ namespace UC_True_Color
             try
             {
                 managementObjectCollection = managementObjectSearcher.Get();
+                CurrentBrightness = 255;
                 foreach (ManagementObject managementObject in managementObjectCollection)
                 {
                     //---修改亮度，获取的值不是实时变化，需要触发，获取值可用
@@ -104,8 +105,8 @@ namespace UC_True_Color
                     }
                 }
 
-                // If no instance comes back, CurrentBrightness keeps its earlier value, and the
-                // result follows that value.
+                // If no instance comes back, CurrentBrightness stays at 255 and the result is
+                // false.
                 if (CurrentBrightness != 255)
                 {
                     result = true;

@@ -37,7 +37,7 @@ namespace UC_True_Color
             /// <summary>Represent a pseudo device used to mirror application drawing for remoting or other purposes.</summary>
             MirroringDriver = 0x8,
             /// <summary>The device is VGA compatible.</summary>
-            VGACompatible = 0x16,
+            VGACompatible = 0x10,
             /// <summary>The device is removable; it cannot be the primary display.</summary>
             Removable = 0x20,
             /// <summary>The device has more display modes than its output devices support.</summary>
@@ -219,6 +219,7 @@ namespace UC_True_Color
                     List_ControlName.Add(varMonitor.FriendlyName);
                 }
 
+                foreach (var varMemDC in List_m_hMemDC) Gdi32dll.DeleteDC(varMemDC);
                 List_m_hMemDC.Clear();
                 for (int Index = 0; Index < List_DesktopDC.Count; Index++)
                 {
@@ -264,8 +265,8 @@ namespace UC_True_Color
             Dictionary<string, string> Map_Monitors = DisplayUtil.Query();
             if (Map_Monitors != null)
             {
-                // When the device is not in the map, TryGetValue sets streval to null.
-                Map_Monitors.TryGetValue(DeviceName, out streval);
+                // When the device is not in the map, streval stays empty.
+                if (!Map_Monitors.TryGetValue(DeviceName, out streval)) streval = "";
             }
             if (VendorsName == "PELRAVEL")
             {

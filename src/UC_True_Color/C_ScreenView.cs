@@ -80,12 +80,12 @@ namespace UC_True_Color
 
                 if (In_Left == 0 && In_Top == 0)
                 {
-                    // ActualWidth and ActualHeight are 0 before layout, so centring before the
-                    // window has been measured places its corner at the middle of the work area.
-                    if (!double.IsNaN(In_Window.ActualWidth) && !double.IsNaN(In_Window.ActualHeight))
+                    // Width and Height are used because ActualWidth and ActualHeight are 0 before
+                    // layout. A window with no set size (NaN) is not moved.
+                    if (!double.IsNaN(In_Window.Width) && !double.IsNaN(In_Window.Height))
                     {
-                        In_Window.Left = (SystemParameters.WorkArea.Width - In_Window.ActualWidth) / 2;
-                        In_Window.Top = (SystemParameters.WorkArea.Height - In_Window.ActualHeight) / 2;
+                        In_Window.Left = (SystemParameters.WorkArea.Width - In_Window.Width) / 2;
+                        In_Window.Top = (SystemParameters.WorkArea.Height - In_Window.Height) / 2;
                     }
                 }
                 else

@@ -190,12 +190,12 @@ namespace UC_True_Color
         }
         public int GetCurrentGamingModel()
         {
-            return deviceModelList[GetMonitorIndex()];
+            return deviceModelList[GetGamingMonitorIndex()];
         }
 
         public int GetCurrentCreatorModel()
         {
-            return deviceModelList[GetMonitorIndex()];
+            return deviceModelList[GetCreatorMonitorIndex()];
         }
 
         /// <summary>
@@ -246,10 +246,9 @@ namespace UC_True_Color
 
         public bool CheckSelectedIndexIsSupport(int index)
         {
-            foreach (MonitorFactory.ModelType tmpmodelType in Enum.GetValues(typeof(MonitorFactory.ModelType)))
+            foreach (MonitorFactory.ModelType tmpmodelType in SupportDC2List)
             {
-                // Uses a raw device index and accepts any model known to the enum, not only the
-                // entries in SupportDC2List.
+                // Uses a raw device index and accepts only the models in SupportDC2List.
                 if ((int)tmpmodelType == monitorUnit.GetMonitorModelList()[index])
                 {
                     return true;

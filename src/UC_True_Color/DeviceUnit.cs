@@ -120,6 +120,8 @@ namespace UC_True_Color
         {
             IsTrdRunning = false;
             dllResetEvent.Dispose();
+            monitorUnit.OnInitialDone -= this.monitorUnit_OnInitialDone;
+            monitorUnit.OnGetModelFail -= this.monitorUnit_OnGetModelFail;
             monitorUnit.Release();
             CloseThread();
         }
@@ -228,32 +230,46 @@ namespace UC_True_Color
                 while (IsTrdRunning == true)
                 {
                     dllResetEvent.WaitOne();
-                    // Reads of state and request happen outside lockObj. ClearCurrentSetting then
-                    // consumes the request so it runs only once.
+                    // The state is read outside lockObj. The request is read and consumed by
+                    // ClearCurrentSetting under it, so it runs only once and a newer one is kept.
                     if (CurrentState == State.Running)
                     {
 
                         dllStatus = DeviceStatus.Release;
-                        DeviceStatus tmpdevStatus = CurrentDevStatus;
-                        int tmp_monitorIndex = monitorIndex;
-                        ClearCurrentSetting();
-
-                        if (tmpdevStatus == DeviceStatus.Initial)
+                        DeviceStatus tmpdevStatus;
+                        int tmp_monitorIndex;
+                        lock (lockObj)
                         {
-                            this.monitorUnit.Initialize();
+                            tmpdevStatus = CurrentDevStatus;
+                            tmp_monitorIndex = monitorIndex;
+                            ClearCurrentSetting();
                         }
 
-
-                        else if (tmpdevStatus == DeviceStatus.Release)
+                        // A request that throws is reported as a failure, and the worker goes on
+                        // with the next one.
+                        try
                         {
-                            this.monitorUnit.Release();
+                            if (tmpdevStatus == DeviceStatus.Initial)
+                            {
+                                this.monitorUnit.Initialize();
+                            }
+
+
+                            else if (tmpdevStatus == DeviceStatus.Release)
+                            {
+                                this.monitorUnit.Release();
+                            }
+
+                            else if (tmpdevStatus == DeviceStatus.Select)
+                            {
+                                // tmp_monitorIndex is a raw device index, already converted by
+                                // DeviceCoordinator.
+                                monitorUnit.InitMonitor(tmp_monitorIndex);
+                            }
                         }
-
-                        else if (tmpdevStatus == DeviceStatus.Select)
+                        catch (Exception)
                         {
-                            // tmp_monitorIndex is a raw device index, already converted by
-                            // DeviceCoordinator.
-                            monitorUnit.InitMonitor(tmp_monitorIndex);
+                            InitFail();
                         }
                         
 

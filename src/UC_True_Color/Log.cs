@@ -17,35 +17,35 @@ namespace UC_True_Color
             {
                 // Rebuilt on each call so a new file starts when the date changes.
                 sLibLogPath = string.Format(@"{0}PELRAVEL Center\True Color\True Color_{1}.txt", DataCenter.PlatformInfo.Path_ProgramData, DateTime.Now.ToString("yyyy_MM_dd"));
-                if (!File.Exists(sLibLogPath))
+                // The lock serialises the size check, the file creation and the appends from the
+                // worker threads.
+                lock (Liblocker)
                 {
-                    Directory.CreateDirectory(Path.GetDirectoryName(sLibLogPath));
-                    using (FileStream fs = File.Create(sLibLogPath))
-                    { }
-                }
-                else
-                {
-                    FileInfo file = new FileInfo(sLibLogPath);
-                    // Past 5 MiB (5 * 1024 * 1024 = 5242880 bytes) the day's file is deleted and
-                    // restarted empty, so earlier entries of that day are lost.
-                    if ((file.Exists == true) && (file.Length > Log_MaxSize))
+                    if (!File.Exists(sLibLogPath))
                     {
-                        file.Delete();
+                        Directory.CreateDirectory(Path.GetDirectoryName(sLibLogPath));
                         using (FileStream fs = File.Create(sLibLogPath))
                         { }
                     }
-                }
+                    else
+                    {
+                        FileInfo file = new FileInfo(sLibLogPath);
+                        // Past 5 MiB (5 * 1024 * 1024 = 5242880 bytes) the day's file is deleted
+                        // and restarted empty, so earlier entries of that day are lost.
+                        if ((file.Exists == true) && (file.Length > Log_MaxSize))
+                        {
+                            file.Delete();
+                            using (FileStream fs = File.Create(sLibLogPath))
+                            { }
+                        }
+                    }
 
-                // The lock serialises appends from the worker threads. The size check and file
-                // creation above run outside it.
-                lock (Liblocker)
-                {
                     TextWriter tw = TextWriter.Synchronized(File.AppendText(sLibLogPath));
 
                     if (bFailed)
-                        tw.WriteLine(string.Format("{0} | [ERROR] {1}", DateTime.Now.ToString("MM-dd-yyyy hh:mm:ss.fff"), sMessage));
+                        tw.WriteLine(string.Format("{0} | [ERROR] {1}", DateTime.Now.ToString("MM-dd-yyyy HH:mm:ss.fff"), sMessage));
                     else
-                        tw.WriteLine(string.Format("{0} | {1}", DateTime.Now.ToString("MM-dd-yyyy hh:mm:ss.fff"), sMessage));
+                        tw.WriteLine(string.Format("{0} | {1}", DateTime.Now.ToString("MM-dd-yyyy HH:mm:ss.fff"), sMessage));
 
                     tw.Flush();
                     tw.Dispose();

@@ -13,8 +13,8 @@ namespace UC_True_Color
     public partial class UC_Slider_Style : UserControl
     {
         /// <summary>
-        /// Set until the first ValueChanged has been skipped, so that one change does not push a
-        /// value to the device.
+        /// Set until the next ValueChanged has been skipped, so that the first change, and one that
+        /// SetFeedBackValue makes, does not push a value to the device.
         /// </summary>
         private bool bFirst = true;
 
@@ -95,12 +95,14 @@ namespace UC_True_Color
         }
 
         /// <summary>
-        /// Moving the slider may also fire ValueChanged, so a value can reach FeedBack_CurValue
-        /// even when PreView is false.
+        /// The ValueChanged that setting the value raises is skipped, so only PreView decides
+        /// whether the value reaches FeedBack_CurValue.
         /// </summary>
         public void SetFeedBackValue(bool PreView, int value)
         {
+            bFirst = true;
             _slider.Value = value;
+            bFirst = false;
             if (PreView)
                 FeedBack_CurValue(value);
         }

@@ -1,5 +1,7 @@
 using GamingMonitor.Helper;
 using MonitorControlLibrary;
+using System;
+using System.IO;
 using System.Threading;
 using UC_True_Color;
 using Xunit;
@@ -11,14 +13,23 @@ namespace TrueColor.Tests
         [Fact]
         public void DeviceUnitInitialisesOnItsThreadAndSelectsTheMonitor()
         {
-            Devices.Attach(1, 3);
+            // A monitors file cut short makes the first Initialize throw.
+            string broken = Path.GetTempFileName();
+            File.WriteAllText(broken, "[{\"Model\":1");
+            Environment.SetEnvironmentVariable("TRUECOLOR_MONITORS", broken);
             DeviceUnit unit = new DeviceUnit();
             int thread = -1;
+            bool failed = false;
             ManualResetEventSlim done = new ManualResetEventSlim();
             unit.OnInitialDone += (s, e) => { thread = Thread.CurrentThread.ManagedThreadId; done.Set(); };
+            unit.OnGetModelFail += (s, e) => failed = true;
             unit.Start();
             try
             {
+                unit.SettingChange(DeviceUnit.DeviceStatus.Initial);
+                Assert.True(SpinWait.SpinUntil(() => failed, 3000));
+
+                Devices.Attach(1, 3);
                 unit.SettingChange(DeviceUnit.DeviceStatus.Initial);
                 Assert.True(done.Wait(3000));
                 Assert.NotEqual(Thread.CurrentThread.ManagedThreadId, thread);
