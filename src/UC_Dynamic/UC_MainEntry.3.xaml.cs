@@ -521,7 +521,7 @@ namespace UC_True_Color {
                                     {
                                         // A missing Temp_ value (-1) restores the Others Default
                                         // mode.
-                                        short RegValue = System.Convert.ToInt16(C_Registry.GetKeyValue("Component\\True Color\\Data", "Temp_EyeRestMode_" + UC_DetectedMonitorList[i - 1]));
+                                        short RegValue = System.Convert.ToInt16(C_Registry.GetKeyIntValue("Component\\True Color\\Data", "Temp_EyeRestMode_" + UC_DetectedMonitorList[i - 1]));
                                         if (RegValue.Equals(-1))
                                         {
                                             RegValue = (short)Enum_EyeRestMode_Others.Default;
