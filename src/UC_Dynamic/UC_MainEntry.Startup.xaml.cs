@@ -227,13 +227,13 @@ namespace UC_True_Color
 
 
                     //UC取得API抓到的螢幕台數
-                    string ApiDetectMoitorListString = C_Registry.GetKeyValue("Component\\True Color\\Data", "List_ControlName_API");
+                    string ApiDetectedMonitorListString = C_Registry.GetKeyValue("Component\\True Color\\Data", "List_ControlName_API");
 
-                    if (string.IsNullOrEmpty(ApiDetectMoitorListString))
+                    if (string.IsNullOrEmpty(ApiDetectedMonitorListString))
                     {
                         // Polls every 500 ms until the registry value is non-empty, for at most 20
                         // tries.
-                        for (int i = 0; (string.IsNullOrEmpty(ApiDetectMoitorListString) && i < 20); i++)
+                        for (int i = 0; (string.IsNullOrEmpty(ApiDetectedMonitorListString) && i < 20); i++)
                         {
                             if (string.IsNullOrEmpty(C_Registry.GetKeyValue("Component\\True Color\\Data", "List_ControlName_API")))
                             {
@@ -244,7 +244,7 @@ namespace UC_True_Color
                             }
                             else
                             {
-                                ApiDetectMoitorListString = C_Registry.GetKeyValue("Component\\True Color\\Data", "List_ControlName_API");
+                                ApiDetectedMonitorListString = C_Registry.GetKeyValue("Component\\True Color\\Data", "List_ControlName_API");
                                 break;
                             }
                         }
@@ -253,7 +253,7 @@ namespace UC_True_Color
                     // Split on a comma-separated value, so "A,B" gives two entries. A single empty
                     // string gives one empty entry, which is why the check further down tests both
                     // the count and the first element.
-                    API_DetectedMonitorList = new List<string>(ApiDetectMoitorListString.Split(','));
+                    API_DetectedMonitorList = new List<string>(ApiDetectedMonitorListString.Split(','));
 
                     if (C_Registry.IsKeyNameExist("Component\\True Color\\Data", "DetectedMonitorList") == false)
                     {
@@ -291,7 +291,7 @@ namespace UC_True_Color
                     // monitor name, and the other value if it reported none.
                     if (UC_DetectedMonitorList.Count <= 0)
                     {
-                        bSupportTrucColor = false;
+                        bSupportTrueColor = false;
                         SetData_TrueColor_SyncData("");
                         MainUISet = false;
                         if (API_DetectedMonitorList.Count > 0 && !string.IsNullOrEmpty(API_DetectedMonitorList[0]))

@@ -658,7 +658,7 @@ namespace UC_True_Color
             // screen (the white window is shown instead), and byte 2 when it saw none.
             if (UC_DetectedMonitorList.Count <= 0)
             {
-                bSupportTrucColor = false;
+                bSupportTrueColor = false;
                 SetData_TrueColor_SyncData("");
                 MainUISet = false;
                 if (API_DetectedMonitorList.Count > 0 && !string.IsNullOrEmpty(API_DetectedMonitorList[0]))
@@ -706,7 +706,7 @@ namespace UC_True_Color
                     Grid_Warning_PopWindow.Visibility = Visibility.Collapsed;
                 }
 
-                bSupportTrucColor = true;
+                bSupportTrueColor = true;
                 bSupportStyle.Clear();
                 // bSupportStyle[i] is read right after each screen's list is added, so exactly one
                 // list must be added per screen to keep it aligned with UC_DetectedMonitorList.

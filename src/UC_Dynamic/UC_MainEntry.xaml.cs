@@ -41,7 +41,7 @@ namespace UC_True_Color
 
         public GamingOSDInfo List_GamingOSDInfo;
         public NBInfo List_NBInfo;
-        public bool bSupportTrucColor = false;
+        public bool bSupportTrueColor = false;
         static bool bSelfSetNBStyle = false;
         public bool bNewPage;
 
@@ -218,7 +218,7 @@ namespace UC_True_Color
                 // the option arrays must exist before LoadEyeRestValues_Old reads into them, and
                 // the watchers are started only after that load so an early event cannot see unset
                 // arrays.
-                bSupportTrucColor = true;
+                bSupportTrueColor = true;
                 Old_Page.Visibility = Visibility.Visible;
                 New_Page.Visibility = Visibility.Collapsed;
 
@@ -511,7 +511,7 @@ namespace UC_True_Color
 
                         // The localised mode list is sent after the monitor type, so the host
                         // receives the type before the modes that belong to it.
-                        string str = MulitLangChange(str_Mode, str_MonitorType);
+                        string str = MultiLangChange(str_Mode, str_MonitorType);
                         JSON_Bytes = Encoding.UTF8.GetBytes(str);
                         Array.Resize<byte>(ref DataCenter.CMD_Set_Data_GamingMode_DisplayMode, 1 + JSON_Bytes.Length);
                         Array.Copy(JSON_Bytes, 0, DataCenter.CMD_Set_Data_GamingMode_DisplayMode, 1, JSON_Bytes.Length);
@@ -535,7 +535,7 @@ namespace UC_True_Color
         /// "MNT_" looks up T_TC_Eyerest_MNT_Game and T_TC_Eyerest_MNT_Movie. A missing resource
         /// makes ToString throw, and the catch then returns whatever was built before that name.
         /// </summary>
-        private string MulitLangChange(string str_AllMode, string str_MonitorType)
+        private string MultiLangChange(string str_AllMode, string str_MonitorType)
         {
             string str_showModeList = string.Empty;
             try
@@ -614,7 +614,7 @@ namespace UC_True_Color
                 // window. Code 2 means nothing was detected.
                 if (UC_DetectedMonitorList.Count <= 0)
                 {
-                    bSupportTrucColor = false;
+                    bSupportTrueColor = false;
                     SetData_TrueColor_SyncData("");
                     MainUISet = false;
 
@@ -683,7 +683,7 @@ namespace UC_True_Color
             //------------------------------------------- old ui version
             else
             {
-                bSupportTrucColor = true;
+                bSupportTrueColor = true;
                 //register data
                 DataCenter.Path_RegData = @"Component\" + DataCenter.ComponentName + @"\Data";
                 for (int i = 0; i < DataCenter.CurOptionValues.Length; ++i)

@@ -22,7 +22,7 @@ namespace UC_True_Color
 
         public static bool InitBrightness()
         {
-            bool flag = false;
+            bool enabled = false;
             ManagementScope managementScope = new ManagementScope("root\\WMI");
             SelectQuery query = new SelectQuery("WmiMonitorBrightness");
             ManagementObjectSearcher managementObjectSearcher = new ManagementObjectSearcher(managementScope, query);//适用于笔记本
@@ -44,16 +44,16 @@ namespace UC_True_Color
                 }
                 if ((CurrentBrightness != 255) && (BrightnessLevel != null))
                 {
-                    flag = true;
+                    enabled = true;
                 }
                 else
                 {
-                    flag = false;
+                    enabled = false;
                 }
             }
             catch (Exception e)
             {
-                flag = false;
+                enabled = false;
                 Console.WriteLine(e.Message);
             }
 
@@ -64,8 +64,8 @@ namespace UC_True_Color
             }
 
             managementObjectSearcher.Dispose();
-            IsEnabled = flag;
-            return flag;
+            IsEnabled = enabled;
+            return enabled;
         }
 
         /// <summary>

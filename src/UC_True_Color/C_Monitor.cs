@@ -215,7 +215,7 @@ namespace UC_True_Color
                 {
                     // CreateDC takes the monitor's device name (for example \\.\DISPLAY1) to get a
                     // DC for that monitor alone.
-                    List_DesktopDC.Add(Gdi32dll.CreateDC(varMonitor.DeviceName, null, null, (IntPtr)0));
+                    List_DesktopDC.Add(Gdi32dll.CreateDC(varMonitor.DeviceName, null, null, IntPtr.Zero));
                     List_ControlName.Add(varMonitor.FriendlyName);
                 }
 
@@ -261,28 +261,28 @@ namespace UC_True_Color
         private static string QueryDisplaysFriendlyName(string DeviceName, string VendorsName)
         {
 
-            string streval = "";
+            string friendlyName = "";
             Dictionary<string, string> Map_Monitors = DisplayUtil.Query();
             if (Map_Monitors != null)
             {
-                // When the device is not in the map, streval stays empty.
-                if (!Map_Monitors.TryGetValue(DeviceName, out streval)) streval = "";
+                // When the device is not in the map, the name stays empty.
+                if (!Map_Monitors.TryGetValue(DeviceName, out friendlyName)) friendlyName = "";
             }
             if (VendorsName == "PELRAVEL")
             {
-                if (!streval.Contains("PELRAVEL"))
+                if (!friendlyName.Contains("PELRAVEL"))
                 {
-                    streval = "PELRAVEL " + streval;
+                    friendlyName = "PELRAVEL " + friendlyName;
                 }
                 // The suffix checks are independent, so a name that contains both "PS" and
                 // "MS321UP" gets both suffixes.
-                if (streval.Contains("PS"))
+                if (friendlyName.Contains("PS"))
                 {
-                    streval = streval + "_Creator";
+                    friendlyName = friendlyName + "_Creator";
                 }
-                if (streval.Contains("MS321UP"))
+                if (friendlyName.Contains("MS321UP"))
                 {
-                    streval = streval + "_Summit";
+                    friendlyName = friendlyName + "_Summit";
                 }
 
             }
@@ -304,13 +304,13 @@ namespace UC_True_Color
                 {
                     if (List_NBHWID[mIndex].ToLower() == strs[1].ToLower())
                     {
-                        streval = "NB";
+                        friendlyName = "NB";
                         break;
                     }
                 }
             }
 
-            return streval;
+            return friendlyName;
         }
 
         /// <summary>
@@ -320,7 +320,7 @@ namespace UC_True_Color
         /// </summary>
         private static string QueryDisplaysVendorName(string DeviceName)
         {
-            string FriendlyName = null;
+            string VendorName = null;
 
             string DeviceID = String.Empty;
             try
@@ -340,10 +340,10 @@ namespace UC_True_Color
             // check and yields null.
             if (DeviceID.Contains("PELRAVEL"))
             {
-                FriendlyName = "PELRAVEL";
+                VendorName = "PELRAVEL";
             }
 
-            return FriendlyName;
+            return VendorName;
         }
         #endregion
     }

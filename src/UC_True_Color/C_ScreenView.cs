@@ -40,29 +40,27 @@ namespace UC_True_Color
             // Because this is reset on every call, earlier assignments elsewhere do not carry into
             // the size computed here.
             C_ScreenView.DisplayMulti = 0.95;
-            // Despite its name, "width" is the resulting window height: the requested height is
-            // scaled by the work-area height over 2160, then by 0.95. For example, a work area
-            // 2088 high and Height 1000 give about 918.3.
-            double width = SystemParameters.WorkArea.Height / 2160d * Height * C_ScreenView.DisplayMulti;
-            // width2 is the window width, keeping the Width:Height ratio. Continuing the example
-            // with 1600:1000, it comes to about 1469.3.
-            double width2 = width * ((double)Width / (double)Height);
+            // The requested height is scaled by the work-area height over 2160, then by 0.95. For
+            // example, a work area 2088 high and Height 1000 give about 918.3.
+            double height = SystemParameters.WorkArea.Height / 2160d * Height * C_ScreenView.DisplayMulti;
+            // The width keeps the Width:Height ratio. Continuing the example with 1600:1000, it
+            // comes to about 1469.3.
+            double width = height * (Width / Height);
             // If the result is wider than the work area, both sides shrink by the same factor, so
             // the aspect ratio is kept and the width equals the work-area width.
-            if (width2 > System.Windows.SystemParameters.WorkArea.Width)
+            if (width > System.Windows.SystemParameters.WorkArea.Width)
             {
-                double num = System.Windows.SystemParameters.WorkArea.Width / width2;
-                width2 *= num;
-                width = width2 / ((double)Width / (double)Height);
+                double scale = System.Windows.SystemParameters.WorkArea.Width / width;
+                width *= scale;
+                height = width / (Width / Height);
             }
             // With a null window, only the computed size is returned.
             if (In_Window != null)
             {
-                In_Window.Width = width2;
-                In_Window.Height = width;
+                In_Window.Width = width;
+                In_Window.Height = height;
             }
-            Size result = new Size(width2, width);
-            return result;
+            return new Size(width, height);
         }
 
         /// <summary>
@@ -70,7 +68,7 @@ namespace UC_True_Color
         /// an absolute position, so a window cannot be placed exactly at the origin through this
         /// method.
         /// </summary>
-        public static void TransferWindowPostion(Window In_Window, Double In_Left, Double In_Top)
+        public static void TransferWindowPosition(Window In_Window, Double In_Left, Double In_Top)
         {
             if (In_Window != null)
             {

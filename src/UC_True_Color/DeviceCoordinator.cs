@@ -46,10 +46,10 @@ namespace UC_True_Color
         /// Index into deviceModelList, not a raw device index. Convert it through
         /// MonitorDeviceDictionary before passing it to the library.
         /// </summary>
-        int curSelecedMonitor = 0;
-        int curSelecedMonitor_Gaming = 0;
-        int curSelecedMonitor_Creator = 0;
-        private bool testTriggle = false;
+        int curSelectedMonitor = 0;
+        int curSelectedMonitor_Gaming = 0;
+        int curSelectedMonitor_Creator = 0;
+        private bool testToggle = false;
 
         public static List<MonitorFactory.ModelType> SupportDC2List = new List<MonitorFactory.ModelType>
         {
@@ -97,15 +97,15 @@ namespace UC_True_Color
         /// </summary>
         public void Test()
         {
-            if (testTriggle == false)
+            if (testToggle == false)
             {
                 this.devUnit.InitSuccess();
-                testTriggle = true;
+                testToggle = true;
             }
             else
             {
                 this.devUnit.InitFail();
-                testTriggle = false;
+                testToggle = false;
             }
         }
 
@@ -278,27 +278,27 @@ namespace UC_True_Color
 
         public void SelectMonitor(int index)
         {
-            this.curSelecedMonitor = index;
+            this.curSelectedMonitor = index;
         }
         public void SelectGamingMonitor(int index)
         {
-            this.curSelecedMonitor_Gaming = index;
+            this.curSelectedMonitor_Gaming = index;
         }
         public void SelectCreatorMonitor(int index)
         {
-            this.curSelecedMonitor_Creator = index;
+            this.curSelectedMonitor_Creator = index;
         }
         public int GetMonitorIndex()
         {
-            return this.curSelecedMonitor;
+            return this.curSelectedMonitor;
         }
         public int GetGamingMonitorIndex()
         {
-            return this.curSelecedMonitor_Gaming;
+            return this.curSelectedMonitor_Gaming;
         }
         public int GetCreatorMonitorIndex()
         {
-            return this.curSelecedMonitor_Creator;
+            return this.curSelectedMonitor_Creator;
         }
         public int GetRealDeviceIndex()
         {
