@@ -855,7 +855,7 @@ namespace UC_True_Color {
             }));
 
             #region Send Registry Item To Driver
-            String s = "";
+            String ModeData = "";
             
             #region NB
             // This loop runs on the watcher thread after Invoke returns, and it re-sends each
@@ -880,13 +880,13 @@ namespace UC_True_Color {
                     // A missing brand-monitor mode (-1), like a failed read, is applied as mode 0.
                     if (RegGamingOSDData == -1) { RegGamingOSDData = 0; }
                     DataCenter.CurEyeRestMode_GamingOSD = (Enum_EyeRestMode_MNT)RegGamingOSDData;
-                    if (s == "")
+                    if (ModeData == "")
                     {
-                        s = this.UC_DetectedMonitorList[i] + "," + RegGamingOSDData.ToString();
+                        ModeData = this.UC_DetectedMonitorList[i] + "," + RegGamingOSDData.ToString();
                     }
                     else
                     {
-                        s = s + ";" + this.UC_DetectedMonitorList[i] + "," + RegGamingOSDData.ToString();
+                        ModeData = ModeData + ";" + this.UC_DetectedMonitorList[i] + "," + RegGamingOSDData.ToString();
                     }
                     #region PELRAVEL MA,MP,ME Apply Mode When AP Start ByID
                     if (UC_DetectedMonitorList[i].Contains("PELRAVEL"))

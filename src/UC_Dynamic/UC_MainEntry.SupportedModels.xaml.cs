@@ -917,7 +917,7 @@ namespace UC_True_Color
                             {
                                 for (int s = 0; s < SyncStyleArray.Count; s++)
                                 {
-                                    if (SyncStyleArray[s] == ((Enum_EyeRestMode_MNT)Convert.ToUInt16((Enum_EyeRestMode_MNT)Enum.Parse(typeof(Enum_EyeRestMode_MNT), SyncStyleArray[0]))).ToString())
+                                    if (SyncStyleArray[s] == ((Enum_EyeRestMode_MNT)Enum.Parse(typeof(Enum_EyeRestMode_MNT), SyncStyleArray[0])).ToString())
                                     {
                                         List_OverWolf_CurrentMode.Add(s + 1);
                                     }

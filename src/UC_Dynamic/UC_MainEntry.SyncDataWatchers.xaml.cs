@@ -70,10 +70,10 @@ namespace UC_True_Color
                     // Modes are 1-based, so mode 1 maps to SyncStyleArray[0]. Mode 0, or a mode
                     // past the end of the array, throws.
                     int CurrentMode = System.Convert.ToInt16(CurrentModeArray[0]);
-                    string strtmp2 = SyncStyleArray[(CurrentMode - 1)];
+                    string StyleName = SyncStyleArray[(CurrentMode - 1)];
                     // The style name is parsed to an enum value by name. A name that is not in
                     // Enum_EyeRestMode_MNT throws.
-                    DataCenter.CurEyeRestMode_Sync = (Enum_EyeRestMode_MNT)System.Convert.ToUInt16((Enum_EyeRestMode_MNT)Enum.Parse(typeof(Enum_EyeRestMode_MNT), strtmp2));
+                    DataCenter.CurEyeRestMode_Sync = (Enum_EyeRestMode_MNT)Enum.Parse(typeof(Enum_EyeRestMode_MNT), StyleName);
                     bool bFindStyle = false;
                     for (int i = 0; i < ListRadioButton_Sync.Count; i++)
                     {
@@ -105,8 +105,8 @@ namespace UC_True_Color
                         int CurrentMode = System.Convert.ToInt16(CurrentModeArray[Reg_CurrentMonitor]);
                         // bSupportStyle holds a style list for each monitor. The mode is 1-based
                         // within that monitor's list.
-                        string strtmp2 = bSupportStyle[(CurrentMonitorIndex)][CurrentMode - 1];
-                        DataCenter.CurEyeRestMode_GamingOSD = (Enum_EyeRestMode_MNT)System.Convert.ToUInt16((Enum_EyeRestMode_MNT)Enum.Parse(typeof(Enum_EyeRestMode_MNT), strtmp2));
+                        string StyleName = bSupportStyle[(CurrentMonitorIndex)][CurrentMode - 1];
+                        DataCenter.CurEyeRestMode_GamingOSD = (Enum_EyeRestMode_MNT)Enum.Parse(typeof(Enum_EyeRestMode_MNT), StyleName);
                         bool bFindStyle = false;
                         for (int i = 0; i < ListRadioButton_MNT.Count; i++)
                         {
@@ -133,8 +133,8 @@ namespace UC_True_Color
                         Modify_ListRadioButton_NB();
 
                         int CurrentMode = System.Convert.ToInt16(CurrentModeArray[Reg_CurrentMonitor]);
-                        string strtmp2 = bSupportStyle[(CurrentMonitorIndex)][CurrentMode - 1];
-                        DataCenter.CurEyeRestMode_NB = (Enum_EyeRestMode_NB)System.Convert.ToUInt16((Enum_EyeRestMode_NB)Enum.Parse(typeof(Enum_EyeRestMode_NB), strtmp2));
+                        string StyleName = bSupportStyle[(CurrentMonitorIndex)][CurrentMode - 1];
+                        DataCenter.CurEyeRestMode_NB = (Enum_EyeRestMode_NB)Enum.Parse(typeof(Enum_EyeRestMode_NB), StyleName);
                         bool bFindStyle = false;
                         for (int i = 0; i < ListRadioButton_NB.Count; i++)
                         {
@@ -156,8 +156,8 @@ namespace UC_True_Color
                         // then the Others panel is shown.
                         AllSync.IsEnabled = true;
                         int CurrentMode = System.Convert.ToInt16(CurrentModeArray[Reg_CurrentMonitor]);
-                        string strtmp2 = bSupportStyle[(CurrentMonitorIndex)][CurrentMode - 1];
-                        DataCenter.CurEyeRestMode_Others = (Enum_EyeRestMode_Others)System.Convert.ToUInt16((Enum_EyeRestMode_Others)Enum.Parse(typeof(Enum_EyeRestMode_Others), strtmp2));
+                        string StyleName = bSupportStyle[(CurrentMonitorIndex)][CurrentMode - 1];
+                        DataCenter.CurEyeRestMode_Others = (Enum_EyeRestMode_Others)Enum.Parse(typeof(Enum_EyeRestMode_Others), StyleName);
 
                         SendData_Others(DataCenter.CurEyeRestMode_Others, true);
                         ModifyUIButton("Others");

@@ -106,7 +106,6 @@ namespace UC_True_Color
         internal static bool ApplyDeviceGammaRamp(IntPtr deviceContext, ref RAMP ramp, string source)
         {
             var result = SetDeviceGammaRamp(deviceContext, ref ramp);
-            var key = source;
 
             // The lock serializes access to the shared dictionary for callers on different
             // threads.
@@ -114,12 +113,12 @@ namespace UC_True_Color
             {
                 // Logs on the first call for a source and whenever its DC or result changes, so
                 // repeated identical calls add no log lines.
-                if (!GammaResults.TryGetValue(key, out var previous) || previous.Item1 != deviceContext || previous.Item2 != result)
+                if (!GammaResults.TryGetValue(source, out var previous) || previous.Item1 != deviceContext || previous.Item2 != result)
                 {
                     CS_CommonAPI.Log.LibLogWriter($"[IMS#669576] Gamma source={source}, DC=0x{deviceContext.ToInt64():X}, result={result}", false);
                 }
 
-                GammaResults[key] = Tuple.Create(deviceContext, result);
+                GammaResults[source] = Tuple.Create(deviceContext, result);
 
                 return result;
             }
