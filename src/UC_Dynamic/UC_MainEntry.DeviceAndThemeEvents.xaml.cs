@@ -43,10 +43,10 @@ namespace UC_True_Color
         {
             if (sender == "VID_1462&PID_3FA4" || sender == "VID_1462&PID_3FA3")
             {
-                // Ticks are 100 ns units, so dividing by 10000 gives milliseconds. A repeat
-                // arrival within 1000 ms of the last handled one is dropped; for example,
-                // 5,000,000 ticks is 500 ms and returns here.
-                if ((DateTime.Now.Ticks - usbDateTimeNow.Ticks) / (double)10000 < (double)1000)
+                // Ticks are 100 ns units, so dividing by TicksPerMillisecond (10000) gives
+                // milliseconds. A repeat arrival within 1000 ms of the last handled one is
+                // dropped; for example, 5,000,000 ticks is 500 ms and returns here.
+                if ((DateTime.Now.Ticks - usbDateTimeNow.Ticks) / (double)TimeSpan.TicksPerMillisecond < 1000)
                 {
                     return;
                 }
@@ -65,14 +65,10 @@ namespace UC_True_Color
                     {
                         System.Threading.Thread.Sleep(100);
                         m_strUsbInit = C_Registry.GetKeyValue("Component\\Monitor Center", "USBInit");
-                        nTimerValue = (DateTime.Now.Ticks - startDateTimeNow.Ticks) / (double)10000;
+                        nTimerValue = (DateTime.Now.Ticks - startDateTimeNow.Ticks) / (double)TimeSpan.TicksPerMillisecond;
                     } while ((m_strUsbInit == "1") && nTimerValue < 6000);
 
-                    string Usbjsondata = string.Format("1");
-
-                    byte[] json_bytes;
-                    json_bytes = new byte[0];
-                    json_bytes = Encoding.UTF8.GetBytes(Usbjsondata);
+                    byte[] json_bytes = Encoding.UTF8.GetBytes("1");
                     // Array.Resize keeps the first three bytes of the command as they are and
                     // grows the array for the payload. The single UTF-8 byte of "1" gives a length
                     // of 3 + 1 = 4.
@@ -91,7 +87,7 @@ namespace UC_True_Color
             {
                 // This uses the same 1000 ms debounce as arrival and shares usbDateTimeNow with
                 // it. A removal within a second of a handled arrival, or the reverse, is ignored.
-                if ((DateTime.Now.Ticks - usbDateTimeNow.Ticks) / (double)10000 < (double)1000)
+                if ((DateTime.Now.Ticks - usbDateTimeNow.Ticks) / (double)TimeSpan.TicksPerMillisecond < 1000)
                 {
                     return;
                 }
@@ -106,14 +102,10 @@ namespace UC_True_Color
                     {
                         System.Threading.Thread.Sleep(100);
                         m_strUsbInit = C_Registry.GetKeyValue("Component\\Monitor Center", "USBInit");
-                        nTimerValue = (DateTime.Now.Ticks - startDateTimeNow.Ticks) / (double)10000;
+                        nTimerValue = (DateTime.Now.Ticks - startDateTimeNow.Ticks) / (double)TimeSpan.TicksPerMillisecond;
                     } while ((m_strUsbInit == "1") && nTimerValue < 6000);
 
-                    string Usbjsondata = string.Format("1");
-
-                    byte[] json_bytes;
-                    json_bytes = new byte[0];
-                    json_bytes = Encoding.UTF8.GetBytes(Usbjsondata);
+                    byte[] json_bytes = Encoding.UTF8.GetBytes("1");
                     Array.Resize(ref DataCenter.CMD_Send_UsbInit, 3 + json_bytes.Length);
                     Array.Copy(json_bytes, 0, DataCenter.CMD_Send_UsbInit, 3, json_bytes.Length);
                     C_Client.SendData(DataCenter.ComponentID, DataCenter.CMD_Send_UsbInit);
