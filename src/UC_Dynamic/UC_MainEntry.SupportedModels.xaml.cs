@@ -443,7 +443,7 @@ namespace UC_True_Color
                 {
                     // Every screen is handled on its own. A PELRAVEL screen that is found in the
                     // OSD data is listed from that data, and anything not matched falls through to
-                    // the platform rules at 447.
+                    // the platform rules below.
                     for (int i = 0; i < API_DetectedMonitorList.Count; i++)
                     {
                         bool bool_Append = false;
@@ -465,7 +465,7 @@ namespace UC_True_Color
                             }
                             // bool_Append marks that the screen is known. bool_supportOSD
                             // separately marks that an entry was added, so a known screen whose
-                            // entry is already listed still skips the fallback at 447.
+                            // entry is already listed still skips the fallback below.
                             bool_Append = List_GamingOSDInfo.OldPELRAVELMonitor.Any(x => x.Contains(str_ModelName));
                             if (!bool_Append)
                             {
