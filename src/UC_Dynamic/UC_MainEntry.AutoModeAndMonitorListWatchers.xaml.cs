@@ -147,9 +147,9 @@ namespace UC_True_Color {
                         { //Only MP,ME,MA support mode change.MS just support display calibration.
                             if (UC_DetectedMonitorList[i].Contains("PELRAVEL MA") || UC_DetectedMonitorList[i].Contains("PELRAVEL MP") || UC_DetectedMonitorList[i].Contains("PELRAVEL ME"))
                             {
-                                for (int j = 0; j < bSupportStyle[i].Count; j++)
+                                for (int j = 0; j < SupportStyleList[i].Count; j++)
                                 {
-                                    if (bSupportStyle[i][j] == Enum_EyeRestMode_MNT.Gamer.ToString())
+                                    if (SupportStyleList[i][j] == Enum_EyeRestMode_MNT.Gamer.ToString())
                                     {
                                         // For brand monitors the stored field is the 1-based
                                         // position of "Gamer" in that monitor's support list, not
@@ -291,9 +291,9 @@ namespace UC_True_Color {
                             {
                                 if (UC_DetectedMonitorList[s - 1].Contains("PELRAVEL M"))
                                 {
-                                    for (int i = 0; i < this.bSupportStyle[s - 1].Count; i++)
+                                    for (int i = 0; i < this.SupportStyleList[s - 1].Count; i++)
                                     {
-                                        if (this.bSupportStyle[s - 1][i] == "Gamer")
+                                        if (this.SupportStyleList[s - 1][i] == "Gamer")
                                         {
                                             SyncMode_Enum += (i + 1).ToString();
                                         }
@@ -308,9 +308,9 @@ namespace UC_True_Color {
                             }
                             else if (UC_DetectedMonitorList[s - 1].Contains("NB"))
                             {
-                                for (int i = 0; i < this.bSupportStyle[s - 1].Count; i++)
+                                for (int i = 0; i < this.SupportStyleList[s - 1].Count; i++)
                                 {
-                                    if (this.bSupportStyle[s - 1][i] == "Gamer")
+                                    if (this.SupportStyleList[s - 1][i] == "Gamer")
                                     {
                                         SyncMode_Enum += (i + 1).ToString();
                                     }
@@ -318,11 +318,11 @@ namespace UC_True_Color {
                             }
                             else
                             {
-                                for (int i = 0; i < this.bSupportStyle[s - 1].Count; i++)
+                                for (int i = 0; i < this.SupportStyleList[s - 1].Count; i++)
                                 {
                                     // Third-party support lists use the label "Game", while NB and
                                     // brand monitors use "Gamer".
-                                    if (this.bSupportStyle[s - 1][i] == "Game")
+                                    if (this.SupportStyleList[s - 1][i] == "Game")
                                     {
                                         SyncMode_Enum += (i + 1).ToString();
                                     }
@@ -407,9 +407,9 @@ namespace UC_True_Color {
 
                                         //Check the current Gaming using mode is exist in the support list, if not using standard first mode
                                         bool _bSuccess_Mode = false;
-                                        for (Int32 j = 0; j < bSupportStyle[i - 1].Count; j++)
+                                        for (Int32 j = 0; j < SupportStyleList[i - 1].Count; j++)
                                         {
-                                            if (bSupportStyle[i - 1][j] == DataCenter.CurEyeRestMode_GamingOSD.ToString())
+                                            if (SupportStyleList[i - 1][j] == DataCenter.CurEyeRestMode_GamingOSD.ToString())
                                             {
                                                 _bSuccess_Mode = true;
                                                 SyncMode_Enum += (j + 1).ToString();
@@ -467,9 +467,9 @@ namespace UC_True_Color {
                                     DataCenter.CurEyeRestMode_GamingOSD = (Enum_EyeRestMode_MNT)MNT_NOW;
                                     //ModeMNT_GamingOSD button
                                     bool _bSuccess_Mode = false;
-                                    for (int j = 0; j < bSupportStyle[i - 1].Count; j++)
+                                    for (int j = 0; j < SupportStyleList[i - 1].Count; j++)
                                     {
-                                        if (bSupportStyle[i - 1][j] == DataCenter.CurEyeRestMode_GamingOSD.ToString())
+                                        if (SupportStyleList[i - 1][j] == DataCenter.CurEyeRestMode_GamingOSD.ToString())
                                         {
                                             _bSuccess_Mode = true;
                                             // The click handler is called directly so the driver

@@ -111,7 +111,7 @@ namespace UC_True_Color
         {
             try
             {
-                int position = bSupportStyle[index].IndexOf(mode);
+                int position = SupportStyleList[index].IndexOf(mode);
                 if (position > -1)
                     List_OverWolf_CurrentMode[index + 1] = position + 1;
                 ModifyCurrentMode_SyncData();
@@ -175,13 +175,13 @@ namespace UC_True_Color
         private void Modify_ListRadioButton_MNT()
         {
             Type_GamingOSD.Visibility = Visibility.Visible;
-            Modify_ListRadioButton(ListRadioButton_MNT, bSupportStyle[CurrentMonitorIndex], typeof(Enum_EyeRestMode_MNT), "MNT_");
+            Modify_ListRadioButton(ListRadioButton_MNT, SupportStyleList[CurrentMonitorIndex], typeof(Enum_EyeRestMode_MNT), "MNT_");
         }
 
         private void Modify_ListRadioButton_NB()
         {
             Type_NB.Visibility = Visibility.Visible;
-            Modify_ListRadioButton(ListRadioButton_NB, bSupportStyle[UC_DetectedMonitorList.FindIndex(x => x.Contains("NB"))], typeof(Enum_EyeRestMode_NB), "NB_");
+            Modify_ListRadioButton(ListRadioButton_NB, SupportStyleList[UC_DetectedMonitorList.FindIndex(x => x.Contains("NB"))], typeof(Enum_EyeRestMode_NB), "NB_");
         }
 
         private void Modify_ListRadioButton_Sync()

@@ -239,12 +239,12 @@ namespace UC_True_Color
                                 || UC_DetectedMonitorList[i].Contains("PELRAVEL MP") 
                                 || UC_DetectedMonitorList[i].Contains("PELRAVEL ME"))
                             {
-                                // bSupportStyle[i] lists the style names the monitor supports. A
+                                // SupportStyleList[i] lists the style names the monitor supports. A
                                 // monitor without Gamer gets no Temp_ backup, no command and no
                                 // change to its sync field.
-                                for (int j = 0; j < bSupportStyle[i].Count; j++)
+                                for (int j = 0; j < SupportStyleList[i].Count; j++)
                                 {
-                                    if (bSupportStyle[i][j] == Enum_EyeRestMode_MNT.Gamer.ToString())
+                                    if (SupportStyleList[i][j] == Enum_EyeRestMode_MNT.Gamer.ToString())
                                     {
                                         int Reg_struct = C_Registry.GetKeyIntValue("Component\\True Color\\Data", "EyeRestMode_" + UC_DetectedMonitorList[i]);
                                         JSON_Bytes = Encoding.UTF8.GetBytes(string.Format("Temp_EyeRestMode_{0};{1}", UC_DetectedMonitorList[i], Reg_struct));
@@ -336,9 +336,9 @@ namespace UC_True_Color
                             {
                                 if (UC_DetectedMonitorList[i - 1].Contains("PELRAVEL M"))
                                 {
-                                    for (int j = 0; j < bSupportStyle[i - 1].Count; j++)
+                                    for (int j = 0; j < SupportStyleList[i - 1].Count; j++)
                                     {
-                                        if (bSupportStyle[i - 1][j] == Enum_EyeRestMode_MNT.Gamer.ToString())
+                                        if (SupportStyleList[i - 1][j] == Enum_EyeRestMode_MNT.Gamer.ToString())
                                         {
                                             SyncDataSet += (j + 1).ToString();
                                         }
@@ -356,9 +356,9 @@ namespace UC_True_Color
                             }
                             else
                             {
-                                for (int j = 0; j < bSupportStyle[i - 1].Count; j++)
+                                for (int j = 0; j < SupportStyleList[i - 1].Count; j++)
                                 {
-                                    if (bSupportStyle[i - 1][j] == Enum_EyeRestMode_Others.Game.ToString())
+                                    if (SupportStyleList[i - 1][j] == Enum_EyeRestMode_Others.Game.ToString())
                                     {
                                         SyncDataSet += (j + 1).ToString();
                                     }
@@ -448,9 +448,9 @@ namespace UC_True_Color
                                             ModeValue = 0;
                                         DataCenter.CurEyeRestMode_GamingOSD = (Enum_EyeRestMode_MNT)ModeValue;
                                         bool bSupport = false;
-                                        for (int i = 0; i < bSupportStyle[strSyncData_pair_index - 1].Count; i++)
+                                        for (int i = 0; i < SupportStyleList[strSyncData_pair_index - 1].Count; i++)
                                         {
-                                            if (bSupportStyle[strSyncData_pair_index - 1][i] == DataCenter.CurEyeRestMode_GamingOSD.ToString())
+                                            if (SupportStyleList[strSyncData_pair_index - 1][i] == DataCenter.CurEyeRestMode_GamingOSD.ToString())
                                             {
                                                 bSupport = true;
                                                 strSyncData += (i + 1).ToString();
@@ -591,14 +591,14 @@ namespace UC_True_Color
                                         ModeValue = 0;
                                     DataCenter.CurEyeRestMode_GamingOSD = (Enum_EyeRestMode_MNT)ModeValue;
                                     bool bSupport = false;
-                                    for (int i = 0; i < bSupportStyle[strSyncData_pair_index - 1].Count; i++)
+                                    for (int i = 0; i < SupportStyleList[strSyncData_pair_index - 1].Count; i++)
                                     {
-                                        if (bSupportStyle[strSyncData_pair_index - 1][i] == DataCenter.CurEyeRestMode_GamingOSD.ToString())
+                                        if (SupportStyleList[strSyncData_pair_index - 1][i] == DataCenter.CurEyeRestMode_GamingOSD.ToString())
                                         {
                                             bSupport = true;
                                             // ListRadioButton_MNT is indexed by the style
                                             // position, which assumes the buttons follow
-                                            // bSupportStyle order for this monitor.
+                                            // SupportStyleList order for this monitor.
                                             ListRadioButton_MNT[i].IsChecked = true;
                                             strSyncData += (i + 1).ToString();
                                         }

@@ -145,10 +145,10 @@ namespace UC_True_Color
             List<string> TmpArray = new List<string>();
             bool bFind = false;
 
-            for (int i = 0; i < bSupportStyle.Count; i++)
+            for (int i = 0; i < SupportStyleList.Count; i++)
             {
                 // Only PELRAVEL monitors and the laptop panel ("NB") help decide the shared style
-                // list. bSupportStyle and UC_DetectedMonitorList are indexed together, so they
+                // list. SupportStyleList and UC_DetectedMonitorList are indexed together, so they
                 // must have matching order and at least as many detected entries as style lists.
                 if (UC_DetectedMonitorList[i].Contains("PELRAVEL") || UC_DetectedMonitorList[i].Contains("NB"))
                 {
@@ -156,11 +156,11 @@ namespace UC_True_Color
                     // here and never reach the intersection.
                     if (SyncStyleArray.Count == 0)
                     {
-                        for (int j = 0; j < bSupportStyle[i].Count; j++)
+                        for (int j = 0; j < SupportStyleList[i].Count; j++)
                         {
-                            if (bSupportStyle[i][j] != "")
+                            if (SupportStyleList[i][j] != "")
                             {
-                                SyncStyleArray.Add(bSupportStyle[i][j]);
+                                SyncStyleArray.Add(SupportStyleList[i][j]);
                             }
                         }
                     }
@@ -171,12 +171,12 @@ namespace UC_True_Color
                         // position plus one is reported as the current mode.
                         TmpArray = new List<string>();
                         for (int j = 0; j < SyncStyleArray.Count; j++)
-                            for (int k = 0; k < bSupportStyle[i].Count; k++)
+                            for (int k = 0; k < SupportStyleList[i].Count; k++)
                             {
-                                if (bSupportStyle[i][k] == SyncStyleArray[j])
+                                if (SupportStyleList[i][k] == SyncStyleArray[j])
                                 {
                                     bFind = true;
-                                    TmpArray.Add(bSupportStyle[i][k]);
+                                    TmpArray.Add(SupportStyleList[i][k]);
                                     break;
                                 }
                             }
@@ -436,8 +436,8 @@ namespace UC_True_Color
         /// </summary>
         public void LoadGamingOSDData()
         {
-            bSupportGamingOSD.Clear();
-            bSupportGamingOSD_temp.Clear();
+            SupportGamingOSDList.Clear();
+            SupportGamingOSDList_temp.Clear();
 
             try
             {
@@ -446,30 +446,30 @@ namespace UC_True_Color
                 if (InputContent != "") 
                     List_GamingOSDInfo = EX_JSON.JSONDeSerializer<GamingOSDInfo>(InputContent);
 
-                lock (bSupportGamingOSD_temp)
+                lock (SupportGamingOSDList_temp)
                 {
                     for (int i = 0; i < List_GamingOSDInfo.Model.Count; i++)
                     {
                         if (List_GamingOSDInfo.Model[i].Name != "")
-                            bSupportGamingOSD_temp.Add(List_GamingOSDInfo.Model[i].Name);
+                            SupportGamingOSDList_temp.Add(List_GamingOSDInfo.Model[i].Name);
                     }
 
                     List<string> MNTSupportList = new List<string>((C_Registry.GetExternKeyValue("SOFTWARE\\WOW6432Node\\PELRAVEL\\PELRAVEL Center\\Component\\True Color\\Data", "DetectedMonitorList")).Split(','));
                     for (int i = 0; i < MNTSupportList.Count; i++)
                     {
-                        for (int j = 0; j < bSupportGamingOSD_temp.Count; j++)
+                        for (int j = 0; j < SupportGamingOSDList_temp.Count; j++)
                         {
-                            if (MNTSupportList[i].Split('#')[0] == bSupportGamingOSD_temp[j])
+                            if (MNTSupportList[i].Split('#')[0] == SupportGamingOSDList_temp[j])
                             {
-                                if (bSupportGamingOSD.Count == 0)
-                                    bSupportGamingOSD.Add(MNTSupportList[i]);
+                                if (SupportGamingOSDList.Count == 0)
+                                    SupportGamingOSDList.Add(MNTSupportList[i]);
                                 else
                                 {
-                                    for (int k = 0; k < bSupportGamingOSD.Count; k++)
-                                        if (MNTSupportList[i] == bSupportGamingOSD[k])
+                                    for (int k = 0; k < SupportGamingOSDList.Count; k++)
+                                        if (MNTSupportList[i] == SupportGamingOSDList[k])
                                             break;
-                                        else if (k == bSupportGamingOSD.Count - 1)
-                                            { bSupportGamingOSD.Add(MNTSupportList[i]); break; }
+                                        else if (k == SupportGamingOSDList.Count - 1)
+                                            { SupportGamingOSDList.Add(MNTSupportList[i]); break; }
                                 }
                             }
                         }
@@ -599,12 +599,12 @@ namespace UC_True_Color
                         SetAPI_CMD_Set_Data_DWord("EyeRestMode_" + UC_DetectedMonitorList[Index] + ";" + Convert.ToInt16(Mode).ToString());
 
                         //--------------------------------
-                        for (int i = 0; i < bSupportStyle[Index].Count; i++)
+                        for (int i = 0; i < SupportStyleList[Index].Count; i++)
                         {
                             // Per-screen modes go into slot Index + 1, because slot 0 is reserved
                             // for the sync mode. The value is the one-based position of the mode
-                            // in that screen's bSupportStyle list.
-                            if (bSupportStyle[Index][i] == Mode.ToString())
+                            // in that screen's SupportStyleList list.
+                            if (SupportStyleList[Index][i] == Mode.ToString())
                                 List_OverWolf_CurrentMode[Index + 1] = i + 1;
                         }
                         ModifyCurrentMode_SyncData();
@@ -665,9 +665,9 @@ namespace UC_True_Color
                 {
                     if (UC_DetectedMonitorList[i].Contains("NB"))
                     {
-                        for (int j = 0; j < bSupportStyle[i].Count; j++)
+                        for (int j = 0; j < SupportStyleList[i].Count; j++)
                         {
-                            if (bSupportStyle[i][j] == DataCenter.CurEyeRestMode_NB.ToString())
+                            if (SupportStyleList[i][j] == DataCenter.CurEyeRestMode_NB.ToString())
                             {
                                 // The laptop panel's slot is i + 1, the same layout
                                 // SendData_GamingOSD uses for monitors.

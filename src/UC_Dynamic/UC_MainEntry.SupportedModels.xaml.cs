@@ -116,20 +116,20 @@ namespace UC_True_Color
 
                             // The OSD support list is loaded lazily the first time it is needed.
                             // If loading leaves it empty, the loop below adds nothing.
-                            if (bSupportGamingOSD.Count <= 0)
+                            if (SupportGamingOSDList.Count <= 0)
                             {
                                 LoadGamingOSDData();
                             }
-                            for (int j = 0; j < bSupportGamingOSD.Count; j++)
+                            for (int j = 0; j < SupportGamingOSDList.Count; j++)
                             {
                                 // This is a substring match on the part before '#', so a shorter
                                 // detected name can match a longer supported entry. The supported
                                 // entry, not the detected name, is what gets stored.
-                                if (bSupportGamingOSD[j].Split(new char[] { '#' })[0].Contains(temp_str))
+                                if (SupportGamingOSDList[j].Split(new char[] { '#' })[0].Contains(temp_str))
                                 {
                                     if (UC_DetectedMonitorList.Count == 0)
                                     {
-                                        UC_DetectedMonitorList.Add(bSupportGamingOSD[j]);
+                                        UC_DetectedMonitorList.Add(SupportGamingOSDList[j]);
                                         bool_Append = true;
                                     }
                                     else
@@ -139,13 +139,13 @@ namespace UC_True_Color
                                         // after one addition.
                                         for (int a = 0; a < UC_DetectedMonitorList.Count; a++)
                                         {
-                                            if (bSupportGamingOSD[j] == UC_DetectedMonitorList[a])
+                                            if (SupportGamingOSDList[j] == UC_DetectedMonitorList[a])
                                             {
                                                 break;
                                             }
                                             else if (a == UC_DetectedMonitorList.Count - 1)
                                             {
-                                                UC_DetectedMonitorList.Add(bSupportGamingOSD[j]);
+                                                UC_DetectedMonitorList.Add(SupportGamingOSDList[j]);
                                                 bool_Append = true;
                                                 break;
                                             }
@@ -187,12 +187,12 @@ namespace UC_True_Color
                             }
                             if (!b_PELRAVEL_Support)
                             {
-                                for (int j = 0; j < bSupportGamingOSD.Count; j++)
+                                for (int j = 0; j < SupportGamingOSDList.Count; j++)
                                 {
                                     // Unlike the old-model test, this compares the full detected
                                     // string, suffix included, with the part of the entry before
                                     // '#'.
-                                    if (bSupportGamingOSD[j].Split(new char[] { '#' })[0] == API_DetectedMonitorList[i])
+                                    if (SupportGamingOSDList[j].Split(new char[] { '#' })[0] == API_DetectedMonitorList[i])
                                     {
                                         b_PELRAVEL_Support = true;
                                         break;
@@ -225,7 +225,7 @@ namespace UC_True_Color
                             {
                                 bool bool_Append = false;
 
-                                if (bSupportGamingOSD.Count <= 0)
+                                if (SupportGamingOSDList.Count <= 0)
                                 {
                                     LoadGamingOSDData();
                                 }
@@ -235,9 +235,9 @@ namespace UC_True_Color
                                 }
                                 if (!bool_Append)
                                 {
-                                    for (int j = 0; j < bSupportGamingOSD.Count; j++)
+                                    for (int j = 0; j < SupportGamingOSDList.Count; j++)
                                     {
-                                        if (bSupportGamingOSD[j].Split(new char[] { '#' })[0] == API_DetectedMonitorList[i])
+                                        if (SupportGamingOSDList[j].Split(new char[] { '#' })[0] == API_DetectedMonitorList[i])
                                         {
                                             bool_Append = true;
                                             break;
@@ -246,28 +246,28 @@ namespace UC_True_Color
                                 }
                                 if (bool_Append)
                                 {
-                                    for (int j = 0; j < bSupportGamingOSD.Count; j++)
+                                    for (int j = 0; j < SupportGamingOSDList.Count; j++)
                                     {
                                         // Here the whole OSD entry, not just its part before '#',
                                         // is searched for the model name.
-                                        if (bSupportGamingOSD[j].Contains(str_ModelName))
+                                        if (SupportGamingOSDList[j].Contains(str_ModelName))
                                         {
                                             if (UC_DetectedMonitorList.Count == 0)
                                             {
-                                                UC_DetectedMonitorList.Add(bSupportGamingOSD[j]);
+                                                UC_DetectedMonitorList.Add(SupportGamingOSDList[j]);
                                                 bool_Append = true;
                                             }
                                             else
                                             {
                                                 for (int a = 0; a < UC_DetectedMonitorList.Count; a++)
                                                 {
-                                                    if (bSupportGamingOSD[j] == UC_DetectedMonitorList[a])
+                                                    if (SupportGamingOSDList[j] == UC_DetectedMonitorList[a])
                                                     {
                                                         break;
                                                     }
                                                     else
                                                     {
-                                                        UC_DetectedMonitorList.Add(bSupportGamingOSD[j]);
+                                                        UC_DetectedMonitorList.Add(SupportGamingOSDList[j]);
                                                         bool_Append = true;
                                                         break;
                                                     }
@@ -401,30 +401,30 @@ namespace UC_True_Color
                         {
                             bool bool_Append = false;
 
-                            if (bSupportGamingOSD.Count <= 0)
+                            if (SupportGamingOSDList.Count <= 0)
                             {
                                 LoadGamingOSDData();
                             }
-                            for (int j = 0; j < bSupportGamingOSD.Count; j++)
+                            for (int j = 0; j < SupportGamingOSDList.Count; j++)
                             {
-                                if (bSupportGamingOSD[j].Split(new char[] { '#' })[0].Contains(temp_str))
+                                if (SupportGamingOSDList[j].Split(new char[] { '#' })[0].Contains(temp_str))
                                 {
                                     if (UC_DetectedMonitorList.Count == 0)
                                     {
-                                        UC_DetectedMonitorList.Add(bSupportGamingOSD[j]);
+                                        UC_DetectedMonitorList.Add(SupportGamingOSDList[j]);
                                         bool_Append = true;
                                     }
                                     else
                                     {
                                         for (int a = 0; a < UC_DetectedMonitorList.Count; a++)
                                         {
-                                            if (bSupportGamingOSD[j] == UC_DetectedMonitorList[a])
+                                            if (SupportGamingOSDList[j] == UC_DetectedMonitorList[a])
                                             {
                                                 break;
                                             }
                                             else
                                             {
-                                                UC_DetectedMonitorList.Add(bSupportGamingOSD[j]);
+                                                UC_DetectedMonitorList.Add(SupportGamingOSDList[j]);
                                                 bool_Append = true;
                                                 break;
                                             }
@@ -459,7 +459,7 @@ namespace UC_True_Color
                         if (API_DetectedMonitorList[i].Contains("PELRAVEL"))
                         {
                             bool bool_supportOSD = false;
-                            if (bSupportGamingOSD.Count <= 0)
+                            if (SupportGamingOSDList.Count <= 0)
                             {
                                 LoadGamingOSDData();
                             }
@@ -469,9 +469,9 @@ namespace UC_True_Color
                             bool_Append = List_GamingOSDInfo.OldPELRAVELMonitor.Any(x => x.Contains(str_ModelName));
                             if (!bool_Append)
                             {
-                                for (int j = 0; j < bSupportGamingOSD.Count; j++)
+                                for (int j = 0; j < SupportGamingOSDList.Count; j++)
                                 {
-                                    if (bSupportGamingOSD[j].Split(new char[] { '#' })[0] == API_DetectedMonitorList[i])
+                                    if (SupportGamingOSDList[j].Split(new char[] { '#' })[0] == API_DetectedMonitorList[i])
                                     {
                                         bool_Append = true;
                                         break;
@@ -480,13 +480,13 @@ namespace UC_True_Color
                             }
                             if (bool_Append)
                             {
-                                for (int j = 0; j < bSupportGamingOSD.Count; j++)
+                                for (int j = 0; j < SupportGamingOSDList.Count; j++)
                                 {
-                                    if (bSupportGamingOSD[j].Split(new char[] { '#' })[0].Contains(str_ModelName))
+                                    if (SupportGamingOSDList[j].Split(new char[] { '#' })[0].Contains(str_ModelName))
                                     {
                                         if (UC_DetectedMonitorList.Count == 0)
                                         {
-                                            UC_DetectedMonitorList.Add(bSupportGamingOSD[j]);
+                                            UC_DetectedMonitorList.Add(SupportGamingOSDList[j]);
                                             // Set only when the first entry goes into an empty
                                             // list, so it marks that entry as being at position 0.
                                             CurrentPELRAVELMonitorIndex = 0;
@@ -496,13 +496,13 @@ namespace UC_True_Color
                                         {
                                             for (int a = 0; a < UC_DetectedMonitorList.Count; a++)
                                             {
-                                                if (bSupportGamingOSD[j] == UC_DetectedMonitorList[a])
+                                                if (SupportGamingOSDList[j] == UC_DetectedMonitorList[a])
                                                 {
                                                     break;
                                                 }
                                                 else
                                                 {
-                                                    UC_DetectedMonitorList.Add(bSupportGamingOSD[j]);
+                                                    UC_DetectedMonitorList.Add(SupportGamingOSDList[j]);
                                                     bool_supportOSD = true;
                                                     break;
                                                 }
@@ -707,9 +707,9 @@ namespace UC_True_Color
                 }
 
                 bSupportTrueColor = true;
-                bSupportStyle.Clear();
-                // bSupportStyle[i] is read right after each screen's list is added, so exactly one
-                // list must be added per screen to keep it aligned with UC_DetectedMonitorList.
+                SupportStyleList.Clear();
+                // SupportStyleList[i] is read right after each screen's list is added, so exactly
+                // one list must be added per screen to keep it aligned with UC_DetectedMonitorList.
                 for (int i = 0; i < UC_DetectedMonitorList.Count; i++)
                 {
                     if (UC_DetectedMonitorList[i].Contains("PELRAVEL"))
@@ -725,20 +725,20 @@ namespace UC_True_Color
                                 {
                                     mode_temp.Add(((Enum_EyeRestMode_MNT)List_GamingOSDInfo.Model[j].Mode[k]).ToString());
                                 }
-                                bSupportStyle.Add(mode_temp);
+                                SupportStyleList.Add(mode_temp);
                                 currentMonitorCount++;
                             }
                         }
                         Mode = "";
-                        for (int l = 0; l < bSupportStyle[i].Count; l++)
+                        for (int l = 0; l < SupportStyleList[i].Count; l++)
                         {
                             if (Mode == "")
                             {
-                                Mode = bSupportStyle[i][l];
+                                Mode = SupportStyleList[i][l];
                             }
                             else
                             {
-                                Mode = Mode + "," + bSupportStyle[i][l];
+                                Mode = Mode + "," + SupportStyleList[i][l];
                             }
                         }
                         if (Sync_Style == "")
@@ -779,7 +779,7 @@ namespace UC_True_Color
                                     mode_temp.Add(((Enum_EyeRestMode_NB)List_NBInfo.InitData[0].DC_Mode[j]).ToString());
                                 }
                             }
-                            bSupportStyle.Add(mode_temp);
+                            SupportStyleList.Add(mode_temp);
                         }
                         else
                         {
@@ -798,20 +798,20 @@ namespace UC_True_Color
                                     mode_temp.Add(((Enum_EyeRestMode_NB)List_NBInfo.InitData[1].DC_Mode[j]).ToString());
                                 }
                             }
-                            bSupportStyle.Add(mode_temp);
+                            SupportStyleList.Add(mode_temp);
                         }
                         currentMonitorCount++;
 
                         Mode = "";
-                        for (int l = 0; l < bSupportStyle[i].Count; l++)
+                        for (int l = 0; l < SupportStyleList[i].Count; l++)
                         {
                             if (Mode == "")
                             {
-                                Mode = bSupportStyle[i][l];
+                                Mode = SupportStyleList[i][l];
                             }
                             else
                             {
-                                Mode = Mode + "," + bSupportStyle[i][l];
+                                Mode = Mode + "," + SupportStyleList[i][l];
                             }
                         }
                         if (Sync_Style == "")
@@ -835,17 +835,17 @@ namespace UC_True_Color
                         mode_temp.Add("Movie");
                         mode_temp.Add("Customize");
                         mode_temp.Add("Default");
-                        bSupportStyle.Add(mode_temp);
+                        SupportStyleList.Add(mode_temp);
                         Mode = "";
-                        for (int j = 0; j < bSupportStyle[i].Count; j++)
+                        for (int j = 0; j < SupportStyleList[i].Count; j++)
                         {
                             if (Mode == "")
                             {
-                                Mode = bSupportStyle[i][j];
+                                Mode = SupportStyleList[i][j];
                             }
                             else
                             {
-                                Mode = Mode + "," + bSupportStyle[i][j];
+                                Mode = Mode + "," + SupportStyleList[i][j];
                             }
                         }
                         if (Sync_Style == "")
@@ -889,7 +889,7 @@ namespace UC_True_Color
                 List_OverWolf_CurrentMode.Clear();
                 // Uses <= because slot 0 is the sync slot and screen i-1 fills slot i.
                 // List_OverWolf_CurrentMode holds 1-based positions within each mode list.
-                for (int i = 0; i <= bSupportStyle.Count; i++)
+                for (int i = 0; i <= SupportStyleList.Count; i++)
                 {
                     if (i == 0)
                     {
@@ -932,14 +932,14 @@ namespace UC_True_Color
                     }
                     else
                     {
-                        for (int j = 0; j < bSupportStyle[i - 1].Count; j++)
+                        for (int j = 0; j < SupportStyleList[i - 1].Count; j++)
                         {
                             if (UC_DetectedMonitorList[i - 1].Contains("NB"))
                             {
                                 // This is read again for each mode of the screen. A stored code
                                 // with no NB member adds no entry.
                                 RegNBData = C_Registry.GetKeyIntValue(DataCenter.Path_RegData, "EyeRestMode_NB");
-                                if (bSupportStyle[i - 1][j] == ((Enum_EyeRestMode_NB)RegNBData).ToString())
+                                if (SupportStyleList[i - 1][j] == ((Enum_EyeRestMode_NB)RegNBData).ToString())
                                 {
                                     List_OverWolf_CurrentMode.Add(j + 1);
                                 }
@@ -991,7 +991,7 @@ namespace UC_True_Color
                                 {
                                     iCurrentMode = 0;
                                 }
-                                if (bSupportStyle[i - 1][j] == ((Enum_EyeRestMode_MNT)iCurrentMode).ToString())
+                                if (SupportStyleList[i - 1][j] == ((Enum_EyeRestMode_MNT)iCurrentMode).ToString())
                                 {
                                     List_OverWolf_CurrentMode.Add(j + 1);
                                 }
@@ -1000,7 +1000,7 @@ namespace UC_True_Color
                             {
                                 RegOthersData = C_Registry.GetKeyIntValue(DataCenter.Path_RegData, "EyeRestMode_" + UC_DetectedMonitorList[i - 1]);
                                 if (RegOthersData == -1) RegOthersData = 5;
-                                if (bSupportStyle[i - 1][j] == ((Enum_EyeRestMode_Others)RegOthersData).ToString())
+                                if (SupportStyleList[i - 1][j] == ((Enum_EyeRestMode_Others)RegOthersData).ToString())
                                 {
                                     List_OverWolf_CurrentMode.Add(j + 1);
                                 }

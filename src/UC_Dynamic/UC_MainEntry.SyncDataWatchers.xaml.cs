@@ -103,9 +103,9 @@ namespace UC_True_Color
                         Modify_ListRadioButton_MNT();
 
                         int CurrentMode = System.Convert.ToInt16(CurrentModeArray[Reg_CurrentMonitor]);
-                        // bSupportStyle holds a style list for each monitor. The mode is 1-based
+                        // SupportStyleList holds a style list for each monitor. The mode is 1-based
                         // within that monitor's list.
-                        string StyleName = bSupportStyle[(CurrentMonitorIndex)][CurrentMode - 1];
+                        string StyleName = SupportStyleList[(CurrentMonitorIndex)][CurrentMode - 1];
                         DataCenter.CurEyeRestMode_GamingOSD = (Enum_EyeRestMode_MNT)Enum.Parse(typeof(Enum_EyeRestMode_MNT), StyleName);
                         bool bFindStyle = false;
                         for (int i = 0; i < ListRadioButton_MNT.Count; i++)
@@ -133,7 +133,7 @@ namespace UC_True_Color
                         Modify_ListRadioButton_NB();
 
                         int CurrentMode = System.Convert.ToInt16(CurrentModeArray[Reg_CurrentMonitor]);
-                        string StyleName = bSupportStyle[(CurrentMonitorIndex)][CurrentMode - 1];
+                        string StyleName = SupportStyleList[(CurrentMonitorIndex)][CurrentMode - 1];
                         DataCenter.CurEyeRestMode_NB = (Enum_EyeRestMode_NB)Enum.Parse(typeof(Enum_EyeRestMode_NB), StyleName);
                         bool bFindStyle = false;
                         for (int i = 0; i < ListRadioButton_NB.Count; i++)
@@ -156,7 +156,7 @@ namespace UC_True_Color
                         // then the Others panel is shown.
                         AllSync.IsEnabled = true;
                         int CurrentMode = System.Convert.ToInt16(CurrentModeArray[Reg_CurrentMonitor]);
-                        string StyleName = bSupportStyle[(CurrentMonitorIndex)][CurrentMode - 1];
+                        string StyleName = SupportStyleList[(CurrentMonitorIndex)][CurrentMode - 1];
                         DataCenter.CurEyeRestMode_Others = (Enum_EyeRestMode_Others)Enum.Parse(typeof(Enum_EyeRestMode_Others), StyleName);
 
                         SendData_Others(DataCenter.CurEyeRestMode_Others, true);

@@ -22,9 +22,9 @@ namespace UC_True_Color
     {
         public UserControl_SyncBTN[] StackButtonArray;
         public int StackButtonArraySize = 20;
-        public List<string> bSupportGamingOSD_temp = new List<string>();
-        public List<string> bSupportGamingOSD = new List<string>();
-        public List<List<string>> bSupportStyle = new List<List<string>>();
+        public List<string> SupportGamingOSDList_temp = new List<string>();
+        public List<string> SupportGamingOSDList = new List<string>();
+        public List<List<string>> SupportStyleList = new List<List<string>>();
         public bool bShowSync = false;
         public List<string> SyncStyleArray = new List<string>();
         public int CurrentMonitorIndex = -1;
