@@ -167,7 +167,7 @@ namespace UC_True_Color {
                                                 // as the device index, so "PELRAVEL MP#2" gives 2.
                                                 // Without a '#', index 0 is used. Convert.ToUInt16
                                                 // throws on text that is not numeric.
-                                                _monitorIndex = System.Convert.ToUInt16(UC_DetectedMonitorList[i].ToString().Split(new char[] { '#' })[1]);
+                                                _monitorIndex = System.Convert.ToUInt16(UC_DetectedMonitorList[i].Split(new char[] { '#' })[1]);
                                             }
 
                                             // Waits at most 150 × 20 ms = 3 s for isBusy to clear.
@@ -894,7 +894,7 @@ namespace UC_True_Color {
                         int _monitorIndex = 0;
                         if (UC_DetectedMonitorList[i].IndexOf("#") != -1)
                         {
-                            _monitorIndex = System.Convert.ToUInt16(UC_DetectedMonitorList[i].ToString().Split(new char[] { '#' })[1]);
+                            _monitorIndex = System.Convert.ToUInt16(UC_DetectedMonitorList[i].Split(new char[] { '#' })[1]);
                         }
 
                         int _timeout = 0;

@@ -267,7 +267,7 @@ namespace UC_True_Color
                                             // The product ID is the number after '#' in the list
                                             // entry. Without '#' it stays 0.
                                             if (UC_DetectedMonitorList[i].IndexOf("#") != -1)
-                                                nProductID = Convert.ToUInt16(UC_DetectedMonitorList[i].ToString().Split('#')[1]);
+                                                nProductID = Convert.ToUInt16(UC_DetectedMonitorList[i].Split('#')[1]);
 
                                             int nCount = 0;
                                             // The loop waits while isBusy is set, for at most 150

@@ -252,7 +252,7 @@ namespace UC_True_Color
                             // gives 2. With no '#' it falls back to 0. A non-numeric suffix
                             // throws.
                             if (UC_DetectedMonitorList[i].IndexOf("#") != -1)
-                                TmpIndex = Convert.ToUInt16(UC_DetectedMonitorList[i].ToString().Split('#')[1]);
+                                TmpIndex = Convert.ToUInt16(UC_DetectedMonitorList[i].Split('#')[1]);
 
                             var nTimeCount = 0;
                             // Wait for up to 150 × 20 ms = 3 s for isBusy to clear. The monitor
@@ -347,7 +347,7 @@ namespace UC_True_Color
                     {
                         int TmpIndex = 0;
                         if (UC_DetectedMonitorList[i].IndexOf("#") != -1)
-                            TmpIndex = Convert.ToUInt16(UC_DetectedMonitorList[i].ToString().Split('#')[1]);
+                            TmpIndex = Convert.ToUInt16(UC_DetectedMonitorList[i].Split('#')[1]);
 
                         var nTimeCount = 0;
                         // Same bounded 3 s wait on isBusy as in AllSync_Checked. The command is

@@ -456,7 +456,7 @@ namespace UC_True_Color
                             // Without '#', the device index defaults to 0.
                             if (this.UC_DetectedMonitorList[i].IndexOf("#") != -1)
                             {
-                                MonitorIndex = Convert.ToUInt16(this.UC_DetectedMonitorList[i].ToString().Split('#')[1]);
+                                MonitorIndex = Convert.ToUInt16(this.UC_DetectedMonitorList[i].Split('#')[1]);
                             }
                             var wcnt = 0;
                             // Waits while isBusy is set, polling every 20 ms for at most 150

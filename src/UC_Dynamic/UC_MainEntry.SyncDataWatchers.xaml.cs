@@ -247,7 +247,7 @@ namespace UC_True_Color
                                         // SetMonitorModeByIndex. Without the suffix, index 0 is
                                         // used, and a suffix that is not numeric throws.
                                         if (UC_DetectedMonitorList[i].IndexOf("#") != -1)
-                                            _Index = System.Convert.ToUInt16(UC_DetectedMonitorList[i].ToString().Split(new char[] { '#' })[1]);
+                                            _Index = System.Convert.ToUInt16(UC_DetectedMonitorList[i].Split(new char[] { '#' })[1]);
 
                                         // The last argument picks the model family: 1 for
                                         // "_Creator", 2 for "_Summit", and 3 for all other vendor
